@@ -1,0 +1,122 @@
+using UnityEngine;
+using ARM.abstracts.components;
+using ARM.animation;
+
+namespace ARM.components{
+	/// <summary>
+	/// Plays its components one after another; each one's finished event calls Play again to start
+	/// the next, and finishing happens after the last.
+	/// </summary>
+	public class GroupStartableComponentsManager : GenericStartableComponentControllAbstract {
+
+		protected GenericStartableComponentControllAbstract[] _components;
+		private int _nextIndex;
+
+		public void SetComponents( GenericStartableComponentControllAbstract[] components )
+		{
+			if( components == null )
+				return;
+
+			this._components = components;
+
+		}
+
+		protected void checkAllIsReady(){
+			if (_components == null)
+				return;
+			
+
+			for( int i=0; i<_components.Length; i++){
+				if( !_components[i].isComponentIsReady() ){
+					return;
+				}
+			}
+			RaiseComponentIsReady();
+		}
+
+		override public void prepare (){
+			if( this._components == null ){
+				this.RaiseComponentIsReady();
+				return;
+			}
+			if( this._components.Length <= 0 ){
+				this.RaiseComponentIsReady();
+				return;
+			}
+			this.checkAllIsReady();
+			if( this._isComponentReady )
+				return;
+
+			for( int i=0; i<_components.Length; i++){
+				_components[i].AddCompoentIsReadyEventHandler( new OnEvent( checkAllIsReady ) );
+				_components[i].prepare();
+			}
+		}
+	
+		public override void Play ()
+		{
+			if (_components == null) {
+				return;
+			}
+			if (_components.Length <= 0) {
+				return;
+			}
+				
+			base.Play ();
+			
+			// If not ready, Play re-runs itself from the ready event after prepare.
+			if (!isComponentIsReady ()) {
+				AddCompoentIsReadyEventHandler (Play);
+				prepare ();
+				return;
+			}
+			
+			// _nextIndex only grows here, so a second full Play after finishing raises finished
+			// again at once.
+			if (_nextIndex < _components.Length) {					
+				_components [_nextIndex].AddOnFinishedEventHandler (Play);
+				_components [_nextIndex].Play ();					
+				_nextIndex++;
+				return;
+			} else {
+				RaiseOnFinishedEventHandler ();
+			}
+
+		}
+		
+		/// <summary>
+		/// Stops the component at _nextIndex and steps the index back one, never below 0. Throws if
+		/// no components were set.
+		/// </summary>
+		public override void Stop ()
+		{
+			
+			base.Stop ();
+			if (_nextIndex < _components.Length) {				
+				_components [_nextIndex].Stop ();
+				if (_nextIndex > 0) {
+					_nextIndex--;
+				}
+			}
+
+			
+		}
+		
+		/// <summary>
+		/// Same stepping back as Stop, so resuming replays from the earlier index.
+		/// </summary>
+		public override void Pause ()
+		{
+			
+			base.Pause ();
+			if (_nextIndex < _components.Length) {
+				_components [_nextIndex].Pause ();
+				if (_nextIndex > 0) {
+					_nextIndex--;
+				}
+			}
+			
+		}
+	}
+	
+}

@@ -1,0 +1,12 @@
+using ARM;
+using ARM.abstracts.images;
+using UnityEngine;
+
+namespace MagicTV.in_apps.controllers 
+{
+	/// <summary>
+	/// Empty MonoBehaviour; it only makes the type attachable.
+	/// </summary>
+	public class ARM3DSimpleController : MonoBehaviour{
+	}
+}
