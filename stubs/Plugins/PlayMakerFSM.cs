@@ -1,0 +1,16 @@
+// Stand-in for the PlayMaker plug-in (PlayMakerFSM): a state machine component; the events sent to it are logged and recorded.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PlayMakerFSM : MonoBehaviour
+{
+	/// <summary>Every event sent to any FSM: "PlayMakerFSM &lt;object name&gt; event &lt;event name&gt;".</summary>
+	public static readonly List<string> SentEvents = new List<string>();
+
+	public void SendEvent(string eventName)
+	{
+		string entry = "PlayMakerFSM " + gameObject.name + " event " + eventName;
+		SentEvents.Add(entry);
+		Debug.Log(entry);
+	}
+}

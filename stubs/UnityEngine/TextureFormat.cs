@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine (UnityEngine.TextureFormat): texture pixel formats.
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		ARGB4444 = 2,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5,
+		RGB565 = 7,
+		DXT1 = 10,
+		DXT5 = 12
+	}
+}

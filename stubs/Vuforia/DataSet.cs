@@ -1,0 +1,41 @@
+// Stand-in for Vuforia (Vuforia.DataSet): Load reads the data set XML and makes one GameObject per <ImageTarget name="..."/>,
+// named after it and holding an ImageTargetBehaviour; they stay inactive until ObjectTracker.ActivateDataSet.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+using UnityEngine;
+
+namespace Vuforia
+{
+	public class DataSet
+	{
+		public string Path { get; private set; }
+
+		/// <summary>The image targets made by Load.</summary>
+		public List<ImageTargetBehaviour> Targets { get; private set; } = new List<ImageTargetBehaviour>();
+
+		/// <summary>The path is used as given, whatever the storage type.</summary>
+		public bool Load(string path, VuforiaUnity.StorageType storageType)
+		{
+			XDocument xml;
+			try {
+				xml = XDocument.Load(path);
+			} catch (Exception e) {
+				Debug.LogError("Failed to load data set " + path + ": " + e.Message);
+				return false;
+			}
+			Path = path;
+			foreach (XElement element in xml.Descendants("ImageTarget")) {
+				string targetName = (string)element.Attribute("name");
+				if (string.IsNullOrEmpty(targetName)) continue;
+				GameObject go = new GameObject(targetName);
+				ImageTargetBehaviour target = go.AddComponent<ImageTargetBehaviour>();
+				target.TrackableName = targetName;
+				go.SetActive(false);
+				Targets.Add(target);
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for Vuforia (Vuforia.ImageTargetBehaviour): the scene object of one image target of a loaded data set.
+using UnityEngine;
+
+namespace Vuforia
+{
+	public class ImageTargetBehaviour : MonoBehaviour
+	{
+		/// <summary>The target's name in the data set XML (the GameObject may be renamed).</summary>
+		public string TrackableName;
+	}
+}

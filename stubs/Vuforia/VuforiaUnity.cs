@@ -1,0 +1,13 @@
+// Stand-in for Vuforia (Vuforia.VuforiaUnity): only the storage types of DataSet.Load.
+namespace Vuforia
+{
+	public static class VuforiaUnity
+	{
+		public enum StorageType
+		{
+			STORAGE_APP,
+			STORAGE_APPRESOURCE,
+			STORAGE_ABSOLUTE
+		}
+	}
+}
