@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using AR.globals.events;
-using Vectrosity;
 using System.Collections.Generic;
 using MagicTV.abstracts;
 using MagicTV.globals.events;

@@ -10,7 +10,7 @@ namespace ARM.components{
 	public class GroupComponentsManager : GeneralComponentsObjectAbstract {
 		protected GeneralComponentInterface[] _components;
 
-		public void SetComponents( GeneralComponentInterface[] components )
+		public void SetComponents( params GeneralComponentInterface[] components )
 		{
 			if( components == null )
 				return;

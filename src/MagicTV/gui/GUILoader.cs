@@ -1,12 +1,10 @@
 using UnityEngine;
 using ARM.animation;
 using ARM.utils.request;
-using ARM.utils.tweener;
 
 using MagicTV.abstracts.screens;
 using MagicTV.globals;
 using MagicTV.globals.events;
-using MagicTV.vo.gui;
 
 using ARM.components;
 using ARM.abstracts.components;

@@ -13,14 +13,11 @@ using MagicTV;
 using MagicTV.abstracts;
 using MagicTV.vo;
 using MagicTV.globals;
-using MagicTV.display;
 using MagicTV.utils;
 using MagicTV.processes;
 
 using ARM.abstracts.components;
 
-using ARM.utils.analytics;
-using ARM.utils.tweener;
 using ARM.components;
 
 
@@ -371,7 +368,7 @@ namespace MagicTV.in_apps
 			if(_FSM!=null){
 				_FSM.SendEvent("OnHide");
 			}
-			ARM.display.SimpleView.Hide(this.gameObject);
+			SELRODOR.display.SimpleView.Hide(this.gameObject);
 
 			if(subInternalInApps == null)
 				return;
@@ -383,7 +380,7 @@ namespace MagicTV.in_apps
 			if(_FSM!=null){
 				_FSM.SendEvent("OnShow");
 			}
-			ARM.display.SimpleView.Show(this.gameObject);
+			SELRODOR.display.SimpleView.Show(this.gameObject);
 		}
 
 		private void configInternalApps(){

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MagicTV.vo;
 using MagicTV.utils;
-using ARM.events;
 using ARM.utils.request;
 
 namespace MagicTV.in_apps

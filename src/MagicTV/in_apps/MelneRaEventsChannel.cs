@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ARM.events;
+using SELRODOR.events;
 
 namespace MagicTV.in_apps
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using MagicTV.vo;
 using MagicTV.abstracts;
 using ARM.utils.request;
-using ARM.display;
+using SELRODOR.display;
 using MagicTV.utils;
 
 namespace MagicTV.in_apps

@@ -1,9 +1,6 @@
 using UnityEngine;
-using ARM.display;
 using System.Collections.Generic;
 using System.Linq;
-using Pathfinding.Serialization.JsonFx;
-using ARM.events;
 using ARM.utils.request;
 using ARM.components;
 using MagicTV.abstracts;
@@ -11,15 +8,12 @@ using MagicTV.abstracts.screens;
 using MagicTV.processes;
 using MagicTV.vo;
 using MagicTV.utils;
-using MagicTV.globals.config;
 using MagicTV.globals.events;
 using MagicTV.globals.events.analytics;
 using ARM.device;
 using MagicTV.globals;
-using ARM.utils.loader;
 using MagicTV.abstracts.device;
 using MelneRa;
-using Pathfinding;
 using MagicTV.in_apps;
 
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SELRODOR.abstracts;
+using ARM.abstracts;
 
 namespace SELRODOR.events {
 	public abstract class BaseDelayToggleEventAbstract : ToggleOnOffAbstract, ConfigurableListenerEventInterface, OnOffListenerEventInterface

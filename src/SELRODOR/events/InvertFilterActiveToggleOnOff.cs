@@ -1,6 +1,6 @@
 using UnityEngine;
-using SELRODOR.abstracts;
-using SELRODOR.transform.filters.abstracts;
+using ARM.abstracts;
+using ARM.transform.filters.abstracts;
 
 namespace SELRODOR.events{
 	public class InvertFilterActiveToggleOnOff : ToggleOnOffAbstract{

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SELRODOR.abstracts;
+using ARM.abstracts;
 
 namespace SELRODOR.events{
 	public class TrackInToggleOnOff : ToggleOnOffAbstract{

@@ -1,4 +1,4 @@
-using ARM.events;
+using SELRODOR.events;
 using UnityEngine;
 namespace ARM.device.abstracts{
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ARM.transform.filters.abstracts;
 using ARM.transform.filters.abstracts.histories;
-using ARM_02;
 
 namespace ARM.transform.filters {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace ARM.transform.filters {
 	public class ZeroFilter : ARM.transform.filters.abstracts.TransformPositionAngleFilterAbstract, ConfigurableListenerEventInterface   {

@@ -1,5 +1,4 @@
 using ARM;
-using ARM.abstracts.images;
 using UnityEngine;
 
 namespace MagicTV.in_apps.controllers 

@@ -1,0 +1,7 @@
+namespace MagicTV.globals
+{
+	public enum StateMachine
+	{
+		OPEN
+	}
+}

@@ -1,0 +1,8 @@
+namespace MagicTV.vo
+{
+	public class KeyValueVO
+	{
+		public string key;
+		public string value;
+	}
+}
