@@ -39,7 +39,7 @@ public class DebugMedianVector3 : MonoBehaviour
 			pool.addItem (Quaternion.Euler (vec3));
 			pool.addItem (Quaternion.Euler (vec4));
 			median = pool.getMedian ().eulerAngles;
-			mean = pool.getMedian ().eulerAngles;
+			mean = pool.getMean ().eulerAngles;
 
 		}	
 

@@ -92,7 +92,7 @@ namespace SELRODOR.events {
 			_timerEnabledOn = delayToOn > 0 && _wantToOn && _totalTimeElapsedOn < delayToOn;
 			if (_timerEnabledOn){
 				_totalTimeElapsedOn += Time.deltaTime;
-				if (_totalTimeElapsedOn > delayToOn){
+				if (_totalTimeElapsedOn >= delayToOn){
 					_wantToOn = false;
 					_totalTimeElapsedOn = 0f;
 					onTurnOnEvent();
@@ -102,7 +102,7 @@ namespace SELRODOR.events {
 			_timerEnabledOff = delayToOff > 0 && _wantToOff && _totalTimeElapsedOff < delayToOff;
 			if (_timerEnabledOff){
 				_totalTimeElapsedOff += Time.deltaTime;
-				if (_totalTimeElapsedOff > delayToOff){
+				if (_totalTimeElapsedOff >= delayToOff){
 					_wantToOff = false;
 					_totalTimeElapsedOff = 0f;
 					onTurnOffEvent();
