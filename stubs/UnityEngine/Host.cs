@@ -78,7 +78,7 @@ namespace UnityEngine
 		static partial void BeforeGui();
 		static partial void AfterFrame();
 
-		/// <summary>Destroys every object and clears the engine's state (input too); keeps DataPath and SceneBuilder.</summary>
+		/// <summary>Destroys every object and clears the engine's state (input too); keeps DataPath, SceneBuilder and loaded asset-bundle assets.</summary>
 		public static void Reset()
 		{
 			DestroyAll();
@@ -322,12 +322,13 @@ namespace UnityEngine
 			foreach (Transform child in go.transform._children) Subtree(child.gameObject, into);
 		}
 
-		/// <summary>Destroys every GameObject now (scene change, Reset).</summary>
+		/// <summary>Destroys every GameObject of the scene now (scene change, Reset); loaded asset-bundle assets stay.</summary>
 		internal static void DestroyAll()
 		{
 			foreach (GameObject go in Objects.ToArray())
-				if (!go._destroyed && go.transform.parent is null) DestroyNow(go);
-			foreach (GameObject go in Objects.ToArray()) DestroyNow(go);
+				if (!go._destroyed && go.transform.parent is null && !AssetBundle.IsAsset(go)) DestroyNow(go);
+			foreach (GameObject go in Objects.ToArray())
+				if (!AssetBundle.IsAsset(go)) DestroyNow(go);
 		}
 
 		// ---- coroutines and Invoke ----
