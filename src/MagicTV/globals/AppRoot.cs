@@ -1,11 +1,8 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using ARM.animation;
 using ARM.abstracts.internet;
-using ARM.components;
-using ARM.interfaces;
 using MagicTV.abstracts.device;
 using MagicTV.globals.events;
 using MagicTV.processes;
@@ -16,7 +13,7 @@ namespace MagicTV.globals
 {
 	/// <summary>
 	/// Root of the scene. Its static values describe the device and the content for the other
-	/// components. On Start it sets the device values, prepares both processes and plays them in order: the update,
+	/// components. On Start it sets the device values, prepares the processes and plays them in order: the update,
 	/// then the presentation; tracking is allowed (canTrack) once the start-up update has finished.
 	/// It answers the requests nothing else answers: AR on/off, clear cache and reset.
 	/// </summary>
@@ -42,7 +39,6 @@ namespace MagicTV.globals
 		public PresentationController presentationProcess;
 		public InternetInfoAbstract internetInfo;
 
-		private GroupComponentsManager _processes;
 		private bool _preparing;
 		private bool _listening;
 		private bool _updateDone;
@@ -130,27 +126,34 @@ namespace MagicTV.globals
 				return;
 			base.Play();
 
-			// Both processes are prepared before the update plays, so the presentation's screens
-			// already listen to what the update raises (the PIN for the About window).
-			_processes = new GroupComponentsManager();
-			_processes.SetComponents(new GeneralComponentInterface[] { updateProcess, presentationProcess }.Where(p => p != null).ToArray());
-			if(!_processes.isComponentIsReady())
-			{
-				_processes.AddCompoentIsReadyEventHandler(playUpdate);
-				_processes.prepare();
-				return;
-			}
-			playUpdate();
-		}
-
-		private void playUpdate()
-		{
-			_processes.RemoveCompoentIsReadyEventHandler(playUpdate);
 			if(updateProcess == null)
 			{
 				updateFinished();
 				return;
 			}
+			addProcessInitStep(updateProcess, updatePrepared);
+		}
+
+		/// <summary>
+		/// The presentation is prepared too before the update plays, so its screens already listen
+		/// to what the update raises (the PIN for the About window).
+		/// </summary>
+		private void updatePrepared()
+		{
+			updateProcess.RemoveCompoentIsReadyEventHandler(updatePrepared);
+			if(presentationProcess == null || presentationProcess.isComponentIsReady())
+			{
+				playUpdate();
+				return;
+			}
+			presentationProcess.AddCompoentIsReadyEventHandler(playUpdate);
+			presentationProcess.prepare();
+		}
+
+		private void playUpdate()
+		{
+			if(presentationProcess != null)
+				presentationProcess.RemoveCompoentIsReadyEventHandler(playUpdate);
 			addProcessStartStep(updateProcess, updateFinished);
 		}
 
@@ -173,6 +176,12 @@ namespace MagicTV.globals
 				RaiseOnFinishedEventHandler();
 				return;
 			}
+			addProcessInitStep(presentationProcess, playPresentation);
+		}
+
+		private void playPresentation()
+		{
+			presentationProcess.RemoveCompoentIsReadyEventHandler(playPresentation);
 			addProcessStartStep(presentationProcess, presentationFinished);
 		}
 
