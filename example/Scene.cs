@@ -81,7 +81,7 @@ namespace Example
 			presentationController.guiLoader = guiLoader;
 			presentationController.melneRaManager = manager;
 
-			ArCamera(presentationController);
+			ArCamera(presentationController, tracking);
 
 			AppRoot root = new GameObject("AppRoot").AddComponent<AppRoot>();
 			root.updateProcess = updateProcess;
@@ -116,7 +116,7 @@ namespace Example
 		/// <summary>
 		/// The AR camera: SlotFilterPlugin first, then the filters the behaviours switch, and the behaviours.
 		/// </summary>
-		static void ArCamera(PresentationController presentationController)
+		static void ArCamera(PresentationController presentationController, GameObject tracking)
 		{
 			GameObject cameraObject = new GameObject("MainCamera");
 			cameraObject.tag = "MainCamera";
@@ -134,7 +134,9 @@ namespace Example
 			fixedCamera.fixedFilter = fixedFilter;
 			fixedCamera.pluginSmoothOfSwing = smooth;
 			fixedCamera._presentationController = presentationController;
-			cameraObject.AddComponent<BussolaCameraBehavior>().filterToOn = bussola;
+			BussolaCameraBehavior bussolaCamera = cameraObject.AddComponent<BussolaCameraBehavior>();
+			bussolaCamera.filterToOn = bussola;
+			bussolaCamera.objectToMove = tracking;
 			cameraObject.AddComponent<CameraDistanceConfig>().mainCamera = camera;
 
 			GameObject gravity = new GameObject("Gravity");
