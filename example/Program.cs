@@ -54,7 +54,7 @@ namespace Example
 					throw new ArgumentException("give --server or the three URLs");
 				answers.ForEach(a => { if (a != "yes" && a != "no") throw new ArgumentException("--answer takes yes or no"); });
 			}
-			catch (Exception e) when (e is ArgumentException || e is FormatException || e is UriFormatException)
+			catch (Exception e) when (e is ArgumentException || e is FormatException)
 			{
 				Console.Error.WriteLine(e.Message + "\n" + Usage);
 				return 2;
