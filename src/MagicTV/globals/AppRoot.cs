@@ -13,7 +13,7 @@ namespace MagicTV.globals
 {
 	/// <summary>
 	/// Root of the scene. Its static values describe the device and the content for the other
-	/// components. On Start it sets the device values and plays the processes in order: the update,
+	/// components. On Start it sets the device values, prepares the processes and plays them in order: the update,
 	/// then the presentation; tracking is allowed (canTrack) once the start-up update has finished.
 	/// It answers the requests nothing else answers: AR on/off, clear cache and reset.
 	/// </summary>
@@ -131,12 +131,29 @@ namespace MagicTV.globals
 				updateFinished();
 				return;
 			}
-			addProcessInitStep(updateProcess, playUpdate);
+			addProcessInitStep(updateProcess, updatePrepared);
+		}
+
+		/// <summary>
+		/// The presentation is prepared too before the update plays, so its screens already listen
+		/// to what the update raises (the PIN for the About window).
+		/// </summary>
+		private void updatePrepared()
+		{
+			updateProcess.RemoveCompoentIsReadyEventHandler(updatePrepared);
+			if(presentationProcess == null || presentationProcess.isComponentIsReady())
+			{
+				playUpdate();
+				return;
+			}
+			presentationProcess.AddCompoentIsReadyEventHandler(playUpdate);
+			presentationProcess.prepare();
 		}
 
 		private void playUpdate()
 		{
-			updateProcess.RemoveCompoentIsReadyEventHandler(playUpdate);
+			if(presentationProcess != null)
+				presentationProcess.RemoveCompoentIsReadyEventHandler(playUpdate);
 			addProcessStartStep(updateProcess, updateFinished);
 		}
 
