@@ -159,8 +159,8 @@ namespace MagicTV.in_apps
 			if(!_hasInternalApps || (_hasInternalApps && _InternalAppsAreReady ) ){
 				Debug.LogWarning(" Component is Ready");
 
-				// Readiness is raised through a 500 ms interval rather than directly.
-				EasyTimer.SetInterval(RaiseComponentIsReady, 500);
+				// Readiness is raised 500 ms later rather than directly.
+				EasyTimer.SetTimeout(RaiseComponentIsReady, 500);
 			}
 		}
 
@@ -169,7 +169,7 @@ namespace MagicTV.in_apps
 			_InternalAppsAreReady = true;
 
 			if(_FSMIsReady){
-				EasyTimer.SetInterval(RaiseComponentIsReady, 500);
+				EasyTimer.SetTimeout(RaiseComponentIsReady, 500);
 			}
 		}
 

@@ -4,9 +4,9 @@ using UnityEngine;
 namespace ARM.utils.cron
 {
 	/// <summary>
-	/// setTimeout / setInterval driven by the frame loop: the timers live in an EasyTimerBehaviour on
+	/// setTimeout driven by the frame loop: the timers live in an EasyTimerBehaviour on
 	/// a GameObject made on first use, whose Update calls each one when Time.time reaches it. Ids
-	/// start at 1, so an int field left at 0 names no timer; ClearInterval stops timeouts too.
+	/// start at 1, so an int field left at 0 names no timer; ClearInterval stops a timeout.
 	/// </summary>
 	public static class EasyTimer
 	{
@@ -23,12 +23,7 @@ namespace ARM.utils.cron
 		/// </summary>
 		public static int SetTimeout(Action callback, int delayMilliseconds, string name)
 		{
-			return getRunner().Add(++_lastId, callback, delayMilliseconds / 1000f, false, name);
-		}
-
-		public static int SetInterval(Action callback, int intervalMilliseconds)
-		{
-			return getRunner().Add(++_lastId, callback, intervalMilliseconds / 1000f, true, string.Empty);
+			return getRunner().Add(++_lastId, callback, delayMilliseconds / 1000f, name);
 		}
 
 		public static void ClearInterval(int id)

@@ -13,22 +13,18 @@ namespace ARM.utils.cron
 		{
 			public int id;
 			public Action callback;
-			public float seconds;
 			public float due;
-			public bool repeat;
 			public string name;
 		}
 
 		private List<Timer> _timers = new List<Timer>();
 
-		public int Add(int id, Action callback, float seconds, bool repeat, string name)
+		public int Add(int id, Action callback, float seconds, string name)
 		{
 			Timer timer = new Timer();
 			timer.id = id;
 			timer.callback = callback;
-			timer.seconds = seconds;
 			timer.due = Time.time + seconds;
-			timer.repeat = repeat;
 			timer.name = name;
 			_timers.Add(timer);
 			return id;
@@ -45,11 +41,7 @@ namespace ARM.utils.cron
 			foreach (Timer timer in _timers.ToArray()) {
 				// A callback run earlier in this frame may have cleared it.
 				if (!_timers.Contains(timer) || now < timer.due) continue;
-				if (timer.repeat) {
-					timer.due = now + timer.seconds;
-				} else {
-					_timers.Remove(timer);
-				}
+				_timers.Remove(timer);
 				try {
 					timer.callback();
 				} catch (Exception e) {
