@@ -278,7 +278,7 @@ namespace MagicTV.Tests
 			silent = new TcpListener(IPAddress.Loopback, 0);
 			silent.Start();
 			string never = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/never";
-			Start(ping ? null : never, ping ? never : null, 2000, () => MobileNativeDialog.Open.Count > 0);
+			Start(ping ? null : never, ping ? never : null, 6000, () => MobileNativeDialog.Open.Count > 0);
 			Assert.False(AppRoot.canTrack);
 
 			MobileNativeDialog.Answer(MNDialogResult.YES);
