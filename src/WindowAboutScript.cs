@@ -3,25 +3,13 @@ using UnityEngine;
 /// <summary>
 /// About window showing the device's PIN; OK closes it.
 /// </summary>
-public class WindowAboutScript : MonoBehaviour
+public class WindowAboutScript : WindowScriptAbstract
 {
-	public bool visible;
-
 	private string _pin = string.Empty;
 
 	public void SetPINText(string pin)
 	{
 		_pin = pin;
-	}
-
-	public void Show()
-	{
-		visible = true;
-	}
-
-	public void Hide()
-	{
-		visible = false;
 	}
 
 	void OnGUI()

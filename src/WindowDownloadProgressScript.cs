@@ -4,23 +4,11 @@ using UnityEngine;
 /// <summary>
 /// Download progress window with a cancel button.
 /// </summary>
-public class WindowDownloadProgressScript : MonoBehaviour
+public class WindowDownloadProgressScript : WindowScriptAbstract
 {
 	public event Action onClickCancelDownload;
 
-	public bool visible;
-
 	public float Progress { get; set; }
-
-	public void Show()
-	{
-		visible = true;
-	}
-
-	public void Hide()
-	{
-		visible = false;
-	}
 
 	void OnGUI()
 	{

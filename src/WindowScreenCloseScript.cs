@@ -4,21 +4,9 @@ using UnityEngine;
 /// <summary>
 /// Close button shown over a presentation; clicking it hides the button and raises onHide.
 /// </summary>
-public class WindowScreenCloseScript : MonoBehaviour
+public class WindowScreenCloseScript : WindowScriptAbstract
 {
 	public event Action onHide;
-
-	public bool visible;
-
-	public void Show()
-	{
-		visible = true;
-	}
-
-	public void Hide()
-	{
-		visible = false;
-	}
 
 	void OnGUI()
 	{

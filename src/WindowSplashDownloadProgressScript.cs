@@ -3,21 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Progress bar of the downloads made at start-up, drawn at the bottom of the splash.
 /// </summary>
-public class WindowSplashDownloadProgressScript : MonoBehaviour
+public class WindowSplashDownloadProgressScript : WindowScriptAbstract
 {
-	public bool visible;
-
 	public float Progress { get; set; }
-
-	public void Show()
-	{
-		visible = true;
-	}
-
-	public void Hide()
-	{
-		visible = false;
-	}
 
 	void OnGUI()
 	{

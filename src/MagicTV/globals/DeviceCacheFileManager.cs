@@ -1,14 +1,14 @@
-namespace MagicTV.globals {
-	using System;
-	using System.IO;
-	using System.IO.Compression;
-	using System.Collections;
-	using System.Collections.Generic;
-	using UnityEngine;
-	using MagicTV.abstracts.device;
-	using MagicTV.utils;
-	using MagicTV.vo;
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using MagicTV.abstracts.device;
+using MagicTV.utils;
+using MagicTV.vo;
 
+namespace MagicTV.globals {
 	/// <summary>
 	/// Downloads the files of a revision that are not cached yet, one after the other, into
 	/// BundleHelper.GetPersistentPath(BundleHelper.GetFileDownloadPath(bundle, url)). A tracking.zip
