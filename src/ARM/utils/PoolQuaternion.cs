@@ -4,39 +4,14 @@ using UnityEngine;
 namespace ARM.utils
 {
 	/// <summary>
-	/// Ring buffer of the last 'size' rotations: once full, each new item replaces the oldest.
-	/// Mean and median are taken per component (x, y, z, w), after turning every item to the same
-	/// side as the oldest (q and -q are the same rotation), and normalised. An empty pool gives the
-	/// identity.
+	/// Ring buffer of the last 'size' rotations. Mean and median are taken per component (x, y, z,
+	/// w), after turning every item to the same side as the oldest (q and -q are the same
+	/// rotation), and normalised. An empty pool gives the identity.
 	/// </summary>
-	public class PoolQuaternion
+	public class PoolQuaternion : Pool<Quaternion>
 	{
-		private Quaternion[] _items;
-		private int _next;
-		private int _count;
-
-		public PoolQuaternion(uint size)
+		public PoolQuaternion(uint size) : base(size)
 		{
-			_items = new Quaternion[size];
-		}
-
-		public void addItem(Quaternion item)
-		{
-			if (_items.Length == 0) return;
-			_items[_next] = item;
-			_next = (_next + 1) % _items.Length;
-			if (_count < _items.Length) _count++;
-		}
-
-		public bool isFull()
-		{
-			return _count == _items.Length;
-		}
-
-		public void reset()
-		{
-			_next = 0;
-			_count = 0;
 		}
 
 		/// <summary>
@@ -44,15 +19,12 @@ namespace ARM.utils
 		/// </summary>
 		private Quaternion[] getAlignedItens()
 		{
-			Quaternion[] result = new Quaternion[_count];
-			if (_count == 0) return result;
-			int first = (_next - _count + _items.Length) % _items.Length;
-			for (int i = 0; i < _count; i++) {
-				Quaternion q = _items[(first + i) % _items.Length];
-				if (i > 0 && Dot(result[0], q) < 0) {
-					q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
+			Quaternion[] result = getItens();
+			for (int i = 1; i < result.Length; i++) {
+				Quaternion q = result[i];
+				if (Dot(result[0], q) < 0) {
+					result[i] = new Quaternion(-q.x, -q.y, -q.z, -q.w);
 				}
-				result[i] = q;
 			}
 			return result;
 		}
@@ -85,7 +57,7 @@ namespace ARM.utils
 				z.Add(q.z);
 				w.Add(q.w);
 			}
-			return Normalize(PoolVector3.Median(x), PoolVector3.Median(y), PoolVector3.Median(z), PoolVector3.Median(w));
+			return Normalize(Median(x), Median(y), Median(z), Median(w));
 		}
 
 		private static float Dot(Quaternion a, Quaternion b)
