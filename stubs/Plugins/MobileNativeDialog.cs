@@ -12,14 +12,12 @@ public class MobileNativeDialog
 	public Action<MNDialogResult> OnComplete = delegate { };
 
 	public string Title { get; private set; }
-	public string Message { get; private set; }
 	public string Yes { get; private set; }
 	public string No { get; private set; }
 
 	public MobileNativeDialog(string title, string message, string yes, string no)
 	{
 		Title = title;
-		Message = message;
 		Yes = yes;
 		No = no;
 		Open.Add(this);

@@ -12,11 +12,8 @@ public static class PushNotificationService
 {
 	public const string TOKEN_FILE = "push_token.txt";
 
-	public static int Registrations;
-
 	public static void Register(Action<string> onTokenReceived)
 	{
-		Registrations++;
 		string token = Environment.GetEnvironmentVariable("MAGICTV_PUSH_TOKEN");
 		if(string.IsNullOrEmpty(token))
 		{

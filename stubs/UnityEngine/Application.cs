@@ -24,7 +24,6 @@ namespace UnityEngine
 		}
 
 		public static NetworkReachability internetReachability { get { return Host.Reachability; } }
-		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get; internal set; } = Host.DefaultLevelName;
 
 		public static void OpenURL(string url)

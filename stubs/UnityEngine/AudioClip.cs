@@ -11,10 +11,5 @@ namespace UnityEngine
 			name = clipName;
 			length = seconds;
 		}
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip(name, (float)lengthSamples / frequency);
-		}
 	}
 }

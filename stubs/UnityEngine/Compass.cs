@@ -6,7 +6,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		/// <summary>Heading in degrees relative to the magnetic north.</summary>
 		public float magneticHeading { get; set; }
-		public float trueHeading { get; set; }
 		/// <summary>Raw magnetometer reading in microteslas.</summary>
 		public Vector3 rawVector { get; set; }
 		/// <summary>Time of the last reading, in seconds.</summary>

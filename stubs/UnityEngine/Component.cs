@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Component, UnityEngine.Behaviour): a part of a GameObject; its name is
 // the GameObject's; GetComponent* calls go to the GameObject. Behaviour adds the enabled flag (OnEnable/OnDisable).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -11,7 +9,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return _gameObject; } }
 		public Transform transform { get { return _gameObject?.transform; } }
-		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
 		public override string name
 		{
@@ -20,10 +17,8 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 

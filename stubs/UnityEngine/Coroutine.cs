@@ -1,20 +1,16 @@
-// Stand-in for the Unity engine (UnityEngine.YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame):
-// what a coroutine may yield; the Host loop decides when it resumes.
+// Stand-in for the Unity engine (UnityEngine.Coroutine): a running coroutine; the Host loop decides when it resumes.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal int waitFrame;
-		internal float waitTime;
 		internal bool done;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -24,12 +20,4 @@ namespace UnityEngine
 			stack.Push(routine);
 		}
 	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Debug): log lines go to Host.Logs ("LOG ", "WARNING ", "ERROR ")
-// and to the console; DrawLine/DrawRay are kept in Host.Lines for the current frame.
+// and to the console; DrawLine calls are kept in Host.Lines for the current frame.
 namespace UnityEngine
 {
 	public static class Debug
@@ -9,6 +9,5 @@ namespace UnityEngine
 		public static void LogError(object message) { Host.Log("ERROR", message); }
 
 		public static void DrawLine(Vector3 start, Vector3 end) { Host.Lines.Add(start + " -> " + end); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { DrawLine(start, start + dir); }
 	}
 }

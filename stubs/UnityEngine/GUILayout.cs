@@ -25,15 +25,5 @@ namespace UnityEngine
 			}
 			return selected;
 		}
-
-		public static void BeginArea(Rect screenRect)
-		{
-			Host.RecordGui(string.Format(System.Globalization.CultureInfo.InvariantCulture, "BeginArea @{0:0.##},{1:0.##},{2:0.##},{3:0.##}", screenRect.x, screenRect.y, screenRect.width, screenRect.height));
-		}
-
-		public static void EndArea()
-		{
-			Host.RecordGui("EndArea");
-		}
 	}
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
 		internal bool _activeSelf = true;
 		readonly Transform _transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		internal GameObject(string name, bool active)
@@ -52,8 +50,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = Host.CreateComponent(componentType, this);
 			if (activeInHierarchy) Host.Activate(c);
 			return c;

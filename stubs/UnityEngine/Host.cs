@@ -341,11 +341,11 @@ namespace UnityEngine
 			return co;
 		}
 
-		/// <summary>Stops the owner's coroutines: those started with routine, or the coroutine given, or all.</summary>
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine)
+		/// <summary>Stops the owner's coroutines started with routine.</summary>
+		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
 		{
 			foreach (Coroutine co in _coroutines)
-				if (co.owner == owner && (routine == null || co.routine == routine) && (coroutine == null || co == coroutine))
+				if (co.owner == owner && co.routine == routine)
 					co.done = true;
 		}
 
@@ -379,20 +379,13 @@ namespace UnityEngine
 				}
 				co.waitingFor = top.Current;
 				co.waitFrame = Time.frameCount;
-				co.waitTime = Time.time;
 				return;
 			}
 		}
 
 		static bool Ready(Coroutine co)
 		{
-			switch (co.waitingFor)
-			{
-				case WaitForSeconds w: return Time.time - co.waitTime >= w.seconds - 1e-5f;
-				case WWW www: return www.isDone;
-				case Coroutine other: return other.done;
-				default: return Time.frameCount > co.waitFrame;
-			}
+			return co.waitingFor is WWW www ? www.isDone : Time.frameCount > co.waitFrame;
 		}
 
 		static void StepCoroutines()
@@ -409,11 +402,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour target, string method, float seconds)
 		{
 			_invokes.Add(new Timer { target = target, method = method, due = Time.time + seconds });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour target, string method)
-		{
-			_invokes.RemoveAll(t => t.target == target && (method == null || t.method == method));
 		}
 
 		static void StepInvokes()

@@ -100,7 +100,6 @@ namespace UnityEngine
 			_clicks.Clear();
 			_held.Clear();
 			MobileNativeDialog.Open.Clear();
-			MobileNativeMessage.Shown.Clear();
 			PlayMakerFSM.SentEvents.Clear();
 			DetectTouchMovement.Reset();
 			Vuforia.TrackerManager.Reset();

@@ -17,13 +17,9 @@ namespace UnityEngine
 			return Host.StartCoroutine(this, routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine, null); }
-		public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, null, routine); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this, null, null); }
+		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine); }
 
 		/// <summary>Calls the method of that name on this object after the given seconds of game time.</summary>
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Host.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvokes(this, methodName); }
 	}
 }

@@ -60,21 +60,14 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		/// <summary>
-		/// Clones a GameObject (or a component's GameObject) with its children and components. Every field is
+		/// Clones a GameObject (or a component's GameObject; nothing else is instantiated here) with its children and components. Every field is
 		/// copied by value (arrays and lists get new containers); references to objects inside the cloned
 		/// hierarchy point to their clones; delegates are not copied (Unity does not serialize them).
 		/// </summary>
 		public static Object Instantiate(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source is null)
-			{
-				Object copy = (Object)original.MemberwiseClone();
-				typeof(Object).GetField("_id", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, ++_nextId);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<GameObject> made = new List<GameObject>();
 			GameObject root = CloneTree(source, null, map, made);

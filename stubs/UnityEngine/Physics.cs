@@ -11,7 +11,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; } = new Vector3(0, 0, 0);
 		public Vector3 size { get; set; } = new Vector3(1, 1, 1);
 	}
 
@@ -19,8 +18,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return collider?.transform; } }
 	}
 
 	public static class Physics
@@ -29,14 +26,12 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; } = DefaultGravity;
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
-
-		/// <summary>The nearest enabled box collider the ray enters within maxDistance (a ray starting inside a box does not hit it).</summary>
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		/// <summary>The nearest enabled box collider the ray enters (a ray starting inside a box does not hit it).</summary>
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit();
 			Vector3 dir = ray.direction.normalized;
-			float best = maxDistance;
+			float best = float.PositiveInfinity;
 			foreach (GameObject go in Host.Objects.ToArray())
 			{
 				if (!go.activeInHierarchy) continue;
@@ -45,11 +40,11 @@ namespace UnityEngine
 					if (!(c is BoxCollider box) || !box.enabled) continue;
 					Vector3 o = go.transform.InverseTransformPoint(ray.origin);
 					Vector3 d = go.transform.InverseTransformPoint(ray.origin + dir) - o;
-					float t = Enter(o - box.center, d, box.size * 0.5f);
+					float t = Enter(o, d, box.size * 0.5f);
 					if (t >= 0 && t <= best)
 					{
 						best = t;
-						hitInfo = new RaycastHit { collider = box, point = ray.origin + dir * t, distance = t };
+						hitInfo = new RaycastHit { collider = box, point = ray.origin + dir * t };
 					}
 				}
 			}

@@ -12,7 +12,6 @@ namespace UnityEngine
 		{
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 		}
 
 		static Store _store;
@@ -34,18 +33,13 @@ namespace UnityEngine
 			_store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
 		}
 
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
+		public static string GetString(string key) { return Data.strings.TryGetValue(key, out string v) ? v : ""; }
+		public static int GetInt(string key) { return Data.ints.TryGetValue(key, out int v) ? v : 0; }
 
 		public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value; Save(); }
 		public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; Save(); }
 
-		public static bool HasKey(string key) { return Data.strings.ContainsKey(key) || Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key); }
+		public static bool HasKey(string key) { return Data.strings.ContainsKey(key) || Data.ints.ContainsKey(key); }
 
 		public static void DeleteKey(string key) { Remove(key); Save(); }
 
@@ -65,7 +59,6 @@ namespace UnityEngine
 		{
 			Data.strings.Remove(key);
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 		}
 	}
 }

@@ -39,9 +39,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -85,10 +82,6 @@ namespace UnityEngine
 				}
 				return new Vector3(To360(ex * Mathf.Rad2Deg), To360(ey * Mathf.Rad2Deg), To360(ez * Mathf.Rad2Deg));
 			}
-			set
-			{
-				this = Euler(value);
-			}
 		}
 
 		private static float To360(float angle)
@@ -105,8 +98,6 @@ namespace UnityEngine
 			if (m < 1E-06f) return identity;
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
-
-		public Quaternion normalized { get { return Normalize(this); } }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -175,8 +166,6 @@ namespace UnityEngine
 			}
 			return Normalize(q);
 		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		public override bool Equals(object other)
 		{

@@ -20,19 +20,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material _material;
+		/// <summary>Whether Camera.main saw it in the last frame (see Host.Step).</summary>
 		internal bool _visible;
 
 		public bool enabled { get; set; } = true;
 
 		/// <summary>This renderer's own material (made on first use).</summary>
-		public Material material
-		{
-			get { return _material ?? (_material = new Material()); }
-			set { _material = value; }
-		}
-
-		/// <summary>Whether Camera.main saw it in the last frame (see Host.Step).</summary>
-		public bool isVisible { get { return _visible; } }
+		public Material material { get { return _material ?? (_material = new Material()); } }
 	}
 
 	public class MeshRenderer : Renderer { }

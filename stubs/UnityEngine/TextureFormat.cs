@@ -1,15 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.TextureFormat): texture pixel formats.
+// Stand-in for the Unity engine (UnityEngine.TextureFormat): the texture pixel format the app names.
 namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12
+		DXT1 = 10
 	}
 }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		/// <summary>Movement since the previous frame (previous position = position - deltaPosition).</summary>
 		public Vector2 deltaPosition { get; set; }

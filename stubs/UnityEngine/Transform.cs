@@ -31,16 +31,11 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return _parent is null ? _localScale : Mul(_parent.lossyScale, _localScale); } }
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
-
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value, Vector3.up); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -92,9 +87,6 @@ namespace UnityEngine
 			Vector3 p = _parent is null ? point : _parent.InverseTransformPoint(point);
 			return Div(Quaternion.Inverse(_localRotation) * (p - _localPosition), _localScale);
 		}
-
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		/// <summary>Rotates by angle degrees around axis given in local space.</summary>
 		public void Rotate(Vector3 axis, float angle) { _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Vector4): a 4D vector with Unity's implicit conversions to and from Vector3/Vector2.
+// Stand-in for the Unity engine (UnityEngine.Vector4): a 4D vector with Unity's implicit conversions to and from Vector3.
 using System.Globalization;
 
 namespace UnityEngine
@@ -18,12 +18,8 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-
 		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
 		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-		public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
-		public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
 
 		public override string ToString()
 		{

@@ -94,13 +94,8 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioClip GetAudioClip(bool threeD)
-		{
-			return GetAudioClip(threeD, false);
-		}
-
 		/// <summary>A clip named after the file whose length comes from the WAV header (data size / byte rate); null if not a WAV.</summary>
-		public AudioClip GetAudioClip(bool threeD, bool stream)
+		public AudioClip GetAudioClip(bool threeD)
 		{
 			if (!_done || _error != null) return null;
 			float seconds = WavLength(_bytes);
@@ -137,7 +132,7 @@ namespace UnityEngine
 			try {
 				HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (form != null) {
-					request.Content = new ByteArrayContent(form.data);
+					request.Content = new ByteArrayContent(new byte[0]);
 					request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 				}
 				using (HttpResponseMessage response = await _client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, _cancel.Token)) {

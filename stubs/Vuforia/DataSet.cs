@@ -2,7 +2,6 @@
 // named after it and holding an ImageTargetBehaviour; they stay inactive until ObjectTracker.ActivateDataSet.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -10,8 +9,6 @@ namespace Vuforia
 {
 	public class DataSet
 	{
-		public string Path { get; private set; }
-
 		/// <summary>The image targets made by Load.</summary>
 		public List<ImageTargetBehaviour> Targets { get; private set; } = new List<ImageTargetBehaviour>();
 
@@ -25,15 +22,12 @@ namespace Vuforia
 				Debug.LogError("Failed to load data set " + path + ": " + e.Message);
 				return false;
 			}
-			Path = path;
 			foreach (XElement element in xml.Descendants("ImageTarget")) {
 				string targetName = (string)element.Attribute("name");
 				if (string.IsNullOrEmpty(targetName)) continue;
 				GameObject go = new GameObject(targetName);
-				ImageTargetBehaviour target = go.AddComponent<ImageTargetBehaviour>();
-				target.TrackableName = targetName;
+				Targets.Add(go.AddComponent<ImageTargetBehaviour>());
 				go.SetActive(false);
-				Targets.Add(target);
 			}
 			return true;
 		}

@@ -3,9 +3,5 @@ using UnityEngine;
 
 namespace Vuforia
 {
-	public class ImageTargetBehaviour : MonoBehaviour
-	{
-		/// <summary>The target's name in the data set XML (the GameObject may be renamed).</summary>
-		public string TrackableName;
-	}
+	public class ImageTargetBehaviour : MonoBehaviour { }
 }
