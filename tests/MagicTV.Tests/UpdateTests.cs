@@ -234,6 +234,25 @@ namespace MagicTV.Tests
 			Assert.Equal("new-token", (string)ServerState()["deviceMetas"][device]["token"]);
 		}
 
+		[Fact]
+		public void ClearCacheWhileTheServerIsDownFetchesTheDatasetAgainOnceItIsBack()
+		{
+			Serve();
+			Start();
+			Run(() => Drawn("Button Menu"));
+			int port = server.Port;
+			server.Stop();
+			Press("Menu", "Clear cache");
+			Run(() => MobileNativeDialog.Open.Count > 0);
+			MobileNativeDialog.Answer(MNDialogResult.NO);
+			Host.Step();
+			Assert.False(File.Exists(Local(Zip)));
+
+			Serve(port);
+			Restart();
+			Assert.True(File.Exists(Local("tracks/track_1-1/magictv.xml")));
+		}
+
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]

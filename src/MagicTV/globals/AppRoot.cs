@@ -244,6 +244,11 @@ namespace MagicTV.globals
 						uncached.status = 0;
 					deviceFileInfo.commit(uncached);
 				}
+				// The saved revision is forgotten too, so the next start asks for the whole revision
+				// even if this update fails.
+				ResultRevisionVO current = deviceFileInfo.getCurrentRevision();
+				if(current != null)
+					current.revision = NO_REVISION;
 				deviceFileInfo.Save();
 			}
 
@@ -253,6 +258,10 @@ namespace MagicTV.globals
 
 			PlayerPrefs.DeleteKey(CONTENT_VERSION_KEY);
 			PlayerPrefs.Save();
+			// Also the version DeviceInfo keeps to save when an update ends, which an update that fails
+			// (server down) would write back.
+			if(deviceInfo != null)
+				deviceInfo.SetCurrentInfoVersionControlId(0);
 			revision = NO_REVISION;
 
 			ContentEvents.GetInstance().RaiseUpdate();
