@@ -137,6 +137,7 @@ namespace MagicTV.Tests
 			Assert.Equal(1, (int)ServerState()["lastDeviceId"]);
 			Assert.Equal("1", PlayerPrefs.GetString("pin"));
 			Run(() => Drawn("Button Menu"));
+			Assert.Equal(2, GameObject.Find("tracks").transform.childCount);
 			Press("Menu", "About");
 			Assert.True(Drawn("Label PIN: 1"));
 		}
