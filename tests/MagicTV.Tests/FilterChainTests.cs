@@ -288,6 +288,7 @@ namespace MagicTV.Tests
 		public void DeviceInclinationCameraFilter_UpFollowsTheMovingAverageOfGravity_PlusCalibration()
 		{
 			GameObject go = Chain(Vector3.zero);
+			go.transform.rotation = Quaternion.Euler(0, 90, 0);   // the start pose does not enter the average
 			DeviceInclinationCameraFilter tilt = go.AddComponent<DeviceInclinationCameraFilter>();
 			Input.acceleration = new Vector3(1, -1, 0);
 			Host.Step();

@@ -31,8 +31,6 @@ namespace ARM.transform.filters {
 
         private void Start()
         {
-            this._filtersum = this.transform.localRotation.eulerAngles;
-            
             this._init();
         }
 
