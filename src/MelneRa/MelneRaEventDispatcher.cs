@@ -220,6 +220,8 @@ namespace MelneRa
                 if(actionReferenceGIROSCOPE_INCLINATION != null) 
                     actionReferenceGIROSCOPE_INCLINATION();
             }
+            if (eventName == EventNames.RESET)
+                raiseReset();
 
         }
 

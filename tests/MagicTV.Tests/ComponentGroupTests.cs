@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using ARM.abstracts;
+using ARM.animation;
 using ARM.components;
 using MagicTV.globals;
 using UnityEngine;
@@ -43,6 +44,13 @@ namespace MagicTV.Tests
 					}
 				}
 			}
+		}
+
+		/// <summary>A member that finishes as soon as it is first played.</summary>
+		class InstantTask : GenericStartableComponentControllAbstract
+		{
+			public override void prepare() { RaiseComponentIsReady(); }
+			public override void Play() { if (!isFinished()) RaiseOnFinishedEventHandler(); }
 		}
 
 		static HalfStepTask Task(string name, List<string> log = null, float weight = 1)
@@ -105,7 +113,7 @@ namespace MagicTV.Tests
 		{
 			List<string> log = new List<string>();
 			GroupStartableComponentsManager group = new GameObject("group").AddComponent<GroupStartableComponentsManager>();
-			group.SetComponents(new[] { Task("a", log), Task("b", log) });
+			group.SetComponents(new GenericStartableComponentControllAbstract[] { Task("a", log), new GameObject("now").AddComponent<InstantTask>(), Task("b", log) });
 			group.AddOnFinishedEventHandler(() => log.Add("group done"));
 			group.Play();
 			Assert.Empty(log);
@@ -121,6 +129,8 @@ namespace MagicTV.Tests
 			HalfStepTask heavy = Task("heavy", weight: 5f);
 			GroupProgressComponentsManager group = new GameObject("group").AddComponent<GroupProgressComponentsManager>();
 			group.SetProgressComponents(new ProgressEventsAbstract[] { light, heavy });
+			int completes = 0;
+			group.AddCompleteEventhandler(() => completes++);
 			Assert.Equal(0.5f, heavy.weight);
 			Host.Step();
 			Assert.True(light.isComponentIsReady() && heavy.isComponentIsReady());
@@ -132,6 +142,7 @@ namespace MagicTV.Tests
 			Host.Step();
 			Assert.Equal(1f, group.GetCurrentProgress());
 			Assert.True(group.isComplete());
+			Assert.Equal(1, completes);
 		}
 	}
 }

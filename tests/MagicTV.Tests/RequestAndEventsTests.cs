@@ -89,7 +89,7 @@ namespace MagicTV.Tests
 			Assert.Equal(0.5f, camera.nearClipPlane);
 			Assert.Equal(5000000000f, camera.farClipPlane);
 
-			dispatcher.raiseReset();
+			dispatcher.treatToRaiseEvents(new List<string> { "Reset" });
 			Assert.Equal(0.01f, camera.nearClipPlane);
 			Assert.Equal(300f, camera.farClipPlane);
 		}

@@ -23,11 +23,10 @@ namespace ARM.components{
 			this.groupComponentManager.SetComponents( components );
 
 
-			// InitLoaderListener also runs below unconditionally, so a group not yet ready gets it
-			// twice and children receive duplicate progress and complete handlers.
+			// InitLoaderListener runs once, below, whether the group is ready yet or not, so each
+			// child gets one progress and one complete handler.
 			_isComponentReady = groupComponentManager.isComponentIsReady();
 			if( !_isComponentReady ){
-				groupComponentManager.AddCompoentIsReadyEventHandler( new OnEvent( InitLoaderListener ) );
 				
 				groupComponentManager.prepare();
 			}

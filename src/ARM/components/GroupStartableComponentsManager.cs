@@ -74,9 +74,9 @@ namespace ARM.components{
 			// _nextIndex only grows here, so a second full Play after finishing raises finished
 			// again at once.
 			if (_nextIndex < _components.Length) {					
-				_components [_nextIndex].AddOnFinishedEventHandler (Play);
-				_components [_nextIndex].Play ();					
 				_nextIndex++;
+				_components [_nextIndex - 1].AddOnFinishedEventHandler (Play);
+				_components [_nextIndex - 1].Play ();					
 				return;
 			} else {
 				RaiseOnFinishedEventHandler ();
