@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host side of the engine, which the example and the tests drive. It keeps the
-// live objects, steps frames (Start, Update, coroutines, Invoke timers, LateUpdate, mouse, visibility, OnGUI, end of
+// live objects, steps frames (Start, mouse, Update, coroutines, Invoke timers, LateUpdate, visibility, OnGUI, end of
 // frame destroys), sends pause/focus, and holds the settings and records (data folder, reachability, logs, URLs).
 using System;
 using System.Collections;
@@ -113,6 +113,7 @@ namespace UnityEngine
 					s._started = true;
 					Call(s, "Start");
 				}
+			Mouse();
 			foreach (MonoBehaviour s in scripts)
 				if (s._started && Runs(s)) Call(s, "Update");
 			StepCoroutines();
@@ -122,7 +123,6 @@ namespace UnityEngine
 					if (c is AudioSource a && !a._destroyed) a.Advance(dt);
 			foreach (MonoBehaviour s in scripts)
 				if (s._started && Runs(s)) Call(s, "LateUpdate");
-			Mouse();
 			Visibility();
 			BeforeGui();
 			foreach (MonoBehaviour s in Scripts())
