@@ -49,26 +49,36 @@ namespace MagicTV.globals {
 			return UrlHelper.GetFolderToTrack() + "track_" + url.id;
 		}
 
-		public override void SetFileList(ResultRevisionVO revision){
-			_bundles.Clear();
-			_types.Clear();
-			_urls.Clear();
-			if(revision == null || revision.bundles == null)
-				return;
-			foreach(BundleVO bundle in revision.bundles){
+		/// <summary>
+		/// The urls of these bundles' files that must be fetched, with their bundle and file.
+		/// </summary>
+		public static IEnumerable<(BundleVO bundle, FileVO file, UrlInfoVO url)> FilesToDownload(BundleVO[] bundles){
+			if(bundles == null)
+				yield break;
+			foreach(BundleVO bundle in bundles){
 				if(bundle.files == null)
 					continue;
 				foreach(FileVO file in bundle.files){
 					if(file.urls == null)
 						continue;
 					foreach(UrlInfoVO url in file.urls){
-						if(NeedsDownload(url)){
-							_bundles.Add(bundle);
-							_types.Add(file.type);
-							_urls.Add(url);
-						}
+						if(NeedsDownload(url))
+							yield return (bundle, file, url);
 					}
 				}
+			}
+		}
+
+		public override void SetFileList(ResultRevisionVO revision){
+			_bundles.Clear();
+			_types.Clear();
+			_urls.Clear();
+			if(revision == null)
+				return;
+			foreach(var item in FilesToDownload(revision.bundles)){
+				_bundles.Add(item.bundle);
+				_types.Add(item.file.type);
+				_urls.Add(item.url);
 			}
 		}
 

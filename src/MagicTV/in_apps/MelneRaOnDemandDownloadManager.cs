@@ -28,19 +28,7 @@ namespace MagicTV.in_apps
 
 		public bool HasFileToDownload()
 		{
-			foreach(BundleVO bundle in _bundles){
-				if(bundle.files == null)
-					continue;
-				foreach(FileVO file in bundle.files){
-					if(file.urls == null)
-						continue;
-					foreach(UrlInfoVO url in file.urls){
-						if(DeviceCacheFileManager.NeedsDownload(url))
-							return true;
-					}
-				}
-			}
-			return false;
+			return DeviceCacheFileManager.FilesToDownload(_bundles).GetEnumerator().MoveNext();
 		}
 
 		public void Download()
