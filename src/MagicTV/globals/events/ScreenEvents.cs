@@ -89,11 +89,6 @@ namespace MagicTV.globals.events
 				onGoBackCalled();
 		}
 
-		public string GetCaption()
-		{
-			return _caption;
-		}
-
 		public void SetCaption(string caption)
 		{
 			_caption = caption == null ? string.Empty : caption;
