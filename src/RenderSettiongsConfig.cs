@@ -4,8 +4,8 @@ using MelneRa.SimpleEvents;
 using System.Reflection;
 
 /// <summary>
-/// Applies scene lighting settings from "setting|value" strings by calling the public method named
-/// Config_ plus setting.
+/// Applies scene lighting settings from "setting|value" strings (a colour's value is "r|g|b") by
+/// calling the public method named Config_ plus setting.
 /// </summary>
 public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInterface 
 {
@@ -80,7 +80,7 @@ public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInte
 		}
 		
 		var nameCofig = parse[0];
-		var value = parse[1];
+		var value = string.Join("|", parse.GetRange(1, parse.Count - 1).ToArray());
 
 		
 		if (nameCofig != string.Empty) 
