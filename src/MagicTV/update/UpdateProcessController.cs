@@ -86,6 +86,7 @@ namespace MagicTV.update
 		
 		private void hideProgress()
 		{
+			loadScreen.hide();
 		}
 		private void showProgress(float progress)
 		{
