@@ -2,7 +2,7 @@ namespace MagicTV.globals.events.analytics
 {
 	/// <summary>
 	/// Analytics of one bundle, sent to the analytics service under the bundle's tracking id: a
-	/// session from init to stop, open and close of the presentation, and custom events.
+	/// session from init to stop, and within it open and close of the presentation and custom events.
 	/// </summary>
 	public class MelneRaAnalytics
 	{
@@ -44,16 +44,22 @@ namespace MagicTV.globals.events.analytics
 
 		public void Open()
 		{
+			if(!_started)
+				return;
 			AnalyticsService.SendEvent(_trackingID, _bundleName, "open", string.Empty);
 		}
 
 		public void Close()
 		{
+			if(!_started)
+				return;
 			AnalyticsService.SendEvent(_trackingID, _bundleName, "close", string.Empty);
 		}
 
 		public void CustomEvent(string eventName, string value)
 		{
+			if(!_started)
+				return;
 			AnalyticsService.SendEvent(_trackingID, _bundleName, eventName, value);
 		}
 	}
