@@ -122,12 +122,13 @@ namespace MagicTV.globals {
 			if(revision == null)
 				return;
 			// Distinct compares MetadataVO references, so two entries with equal key and value
-			// both stay and the same tracking value is added twice.
+			// both stay; tracks keeps the tracking value once.
 			List<MetadataVO> mdsList = revision.bundles.SelectMany(b=>b.metadata).Where(m=>m.key == "TrackingID").Distinct().ToList();
 			
-			// Only the list index is cleared; the array cache and tracks keep entries for values
+			// The list index and tracks are cleared; the array cache keeps entries for values
 			// that no longer occur.
 			_indexedBundles.Clear();
+			tracks.Clear();
 			mdsList.ForEach(t =>{
 				// Bundles are matched by metadata id, not by tracking value, so each entry yields
 				// only the bundles that hold that exact metadata item.
@@ -136,7 +137,8 @@ namespace MagicTV.globals {
 		}
 		
 		private void addBundle(string value, List<BundleVO> list){
-			tracks.Add(value);
+			if(!tracks.Contains(value))
+				tracks.Add(value);
 			// A tracking value seen again has its bundles appended to the existing list, then the
 			// array copy is rebuilt.
 			if(_indexedBundles.ContainsKey(value)){
