@@ -79,7 +79,12 @@ namespace Example
 			for (int frame = 1; frame <= frames; frame++)
 			{
 				foreach (KeyValuePair<int, Action> action in actions)
-					if (action.Key == frame) action.Value();
+				{
+					// An exception from a device action is logged, as Unity logs one from a callback, and the run goes on.
+					if (action.Key != frame) continue;
+					try { action.Value(); }
+					catch (Exception e) { Debug.LogError(e); }
+				}
 				if (MobileNativeDialog.Open.Count > 0 && answers.Count > 0)
 				{
 					string answer = answers[Math.Min(answered++, answers.Count - 1)];
