@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Debug): log lines go to Host.Logs ("LOG ", "WARNING ", "ERROR ")
-// and to the console; DrawLine calls are kept in Host.Lines for the current frame.
+// and to the console; DrawLine draws nothing.
 namespace UnityEngine
 {
 	public static class Debug
@@ -8,6 +8,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Host.Log("WARNING", message); }
 		public static void LogError(object message) { Host.Log("ERROR", message); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { Host.Lines.Add(start + " -> " + end); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 }

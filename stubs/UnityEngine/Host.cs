@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static readonly List<string> OpenedUrls = new List<string>();
 		/// <summary>Every Debug.Log/LogWarning/LogError as "LOG text", "WARNING text", "ERROR text".</summary>
 		public static readonly List<string> Logs = new List<string>();
-		/// <summary>Debug.DrawLine/DrawRay calls of the current frame.</summary>
-		public static readonly List<string> Lines = new List<string>();
 		/// <summary>When true, logs, opened URLs and vibrations are not printed.</summary>
 		public static bool Quiet;
 		public static int Vibrations;
@@ -90,7 +88,6 @@ namespace UnityEngine
 			Time.time = 0;
 			Time.frameCount = 0;
 			lock (Logs) Logs.Clear();
-			Lines.Clear();
 			OpenedUrls.Clear();
 			Vibrations = 0;
 			RenderSettings.Reset();
@@ -105,7 +102,6 @@ namespace UnityEngine
 			Time.deltaTime = dt;
 			Time.time += dt;
 			Time.frameCount++;
-			Lines.Clear();
 			List<MonoBehaviour> scripts = Scripts();
 			foreach (MonoBehaviour s in scripts)
 				if (!s._started && Runs(s))
