@@ -89,6 +89,8 @@ namespace MagicTV.Tests
 			Assert.Equal(new[] { "b3" }, next.getBundles("alvo2").Select(b => b.id));
 			Assert.Empty(next.getBundles("ctx"));
 			Assert.Equal("http://127.0.0.1/u1", Find(next, "u1").url);
+			next.Save();
+			Assert.Equal(new[] { "alvo1", "alvo2" }, next.tracks);
 		}
 
 		[Fact]

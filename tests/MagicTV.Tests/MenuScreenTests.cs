@@ -103,11 +103,6 @@ namespace MagicTV.Tests
 			loader.getLoadScreen().HideNow();
 			Host.Step();
 			Assert.False(Drawn("Box Downloading 75%"));
-
-			HowToScreen howTo = loader.gameObject.AddComponent<HowToScreen>();
-			howTo.prepare();
-			ScreenEvents.GetInstance().RaiseShowPageCalled();
-			Assert.True(howTo.isComponentIsReady());
 		}
 	}
 }

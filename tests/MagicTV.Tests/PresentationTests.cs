@@ -458,11 +458,11 @@ namespace MagicTV.Tests
 		}
 
 		[Fact]
-		public void TapOnTheModelOpensItsLinkAfterTheDelayNotAgainFor3SecondsAndSendsAnalytics()
+		public void TapOnTheModelOpensItsLinkAfterTheDelayNotAgainFor3SecondsAndSendsAnalyticsUntilTheNextImage()
 		{
 			BundleVO model = Bundle("alvo1", "MelneRaAssetBundlePresentation", "assetbundle.unity3d", new byte[] { 1 },
 				"external_link=http://127.0.0.1/more", "external_link_delay=500", "GoogleAnalytics=UA-1");
-			Scene(model);
+			Scene(model, Bundle("alvo2", "MelneRaAudioPresentation", "audio.wav", Wav(100)));
 			Found("alvo1");
 			Host.MouseDown(0, new Vector3(640, 360, 0));
 			Host.Run(4, 0.1f);
@@ -479,6 +479,10 @@ namespace MagicTV.Tests
 			Assert.Equal(new[] { "start UA-1", bundle + "open ", bundle + "link_press http://127.0.0.1/more", bundle + "link_open http://127.0.0.1/more" },
 				AnalyticsService.Events.Take(4));
 			Assert.Equal(bundle + "close ", AnalyticsService.Events.Last());
+
+			Found("alvo2");
+			controller.OnTrackingLost("alvo2");
+			Assert.Equal("stop UA-1", AnalyticsService.Events.Last());
 		}
 
 		[Fact]
@@ -505,11 +509,12 @@ namespace MagicTV.Tests
 		{
 			BundleVO events = Bundle("alvo1", "MelneRaAudioPresentation", "audio.wav", Wav(100),
 				"Event=FixedCamera|1|2|3|0|90|0", "Event=Bussola", "Event=BussolaConfig|0|1|0", "Event=CameraDistance|0.5|100",
-				"Event=Generic|RenderSettings|ambientIntensity|0.25", "Event=Generic|Zero|true", "Event=Generic|Delay|2|3",
+				"Event=Generic|RenderSettings|ambientIntensity|0.25", "Event=Generic|RenderSettings|ambientSkyColor|1|0|0", "Event=Generic|Zero|true", "Event=Generic|Delay|2|3",
 				"Event=Generic|OnOffs|Delay|false", "Event=Generic|Tracking|1|2|3|0|0|0|2|2|2", "Event=Generic|Zoom|0.5|10|20|30|0.9|0.1");
 			BundleVO plain = Bundle("alvo2", "MelneRaAudioPresentation", "audio.wav", Wav(100));
 			Scene(events, plain);
 			float ambient = RenderSettings.ambientIntensity;
+			Color sky = RenderSettings.ambientSkyColor;
 			FixedPositionAngleFilter fixedFilter = camera.GetComponent<FixedPositionAngleFilter>();
 			BussolaFilter bussola = camera.GetComponent<BussolaFilter>();
 			ZeroFilter zero = Config<ZeroFilter>(configs, "Zero");
@@ -524,6 +529,7 @@ namespace MagicTV.Tests
 			Assert.Equal(new Vector3(0, 1, 0), compass.transform.position);
 			Assert.Equal(0.5f, camera.nearClipPlane);
 			Assert.Equal(0.25f, RenderSettings.ambientIntensity);
+			Assert.Equal(new Color(1, 0, 0, 1), RenderSettings.ambientSkyColor);
 			Assert.True(zero.keepHistory);
 			Assert.Equal(new[] { 2f, 3f }, new[] { delay.delayToOn, delay.delayToOff });
 			Assert.False(delay._active);
@@ -537,6 +543,7 @@ namespace MagicTV.Tests
 			Assert.Equal(Vector3.zero, compass.transform.position);
 			Assert.Equal(0.01f, camera.nearClipPlane);
 			Assert.Equal(ambient, RenderSettings.ambientIntensity);
+			Assert.Equal(sky, RenderSettings.ambientSkyColor);
 			Assert.False(zero.keepHistory);
 			Assert.Equal(new[] { 1f, 1f }, new[] { delay.delayToOn, delay.delayToOff });
 			Assert.True(delay._active);

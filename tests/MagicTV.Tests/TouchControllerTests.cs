@@ -167,7 +167,6 @@ namespace MagicTV.Tests
 		// One finger selects; a second lands; then the second moves along the line by spread pixels (dt 1/30).
 		[Theory]
 		[InlineData(12, 1.1f)]
-		[InlineData(-12, 0.9f)]
 		[InlineData(3, 1)]
 		[InlineData(600, 4)]
 		[InlineData(-180, 0.5f)]

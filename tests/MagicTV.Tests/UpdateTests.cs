@@ -17,7 +17,7 @@ namespace MagicTV.Tests
 	/// <summary>
 	/// Jobs 2-3 through the scene the example builds (Example.Scene.Build) and the content server on 127.0.0.1:
 	/// first start, second start, content changes, the errors and their dialogs, the token and the metadata, the
-	/// menu's Update.
+	/// menu's Update; and the example's device actions.
 	/// </summary>
 	public class UpdateTests : EngineTest, IDisposable
 	{
@@ -236,11 +236,17 @@ namespace MagicTV.Tests
 		}
 
 		[Fact]
-		public void ClearCacheWhileTheServerIsDownFetchesTheDatasetAgainOnceItIsBack()
+		public void ClearCacheFetchesTheDatasetAgainAndHidesTheLoadBarWhileTheServerIsDownOnceItIsBack()
 		{
 			Serve();
 			Start();
 			Run(() => Drawn("Button Menu"));
+			Press("Menu", "Clear cache");
+			Run(() => AppRoot.revision == "1");
+			Assert.True(File.Exists(Local(Zip)));
+			Assert.DoesNotContain(Host.Gui, g => g.StartsWith("Box Loading"));
+			Press("Back");
+
 			int port = server.Port;
 			server.Stop();
 			Press("Menu", "Clear cache");
@@ -252,6 +258,27 @@ namespace MagicTV.Tests
 			Serve(port);
 			Restart();
 			Assert.True(File.Exists(Local("tracks/track_1-1/magictv.xml")));
+		}
+
+		[Fact]
+		public void TheExampleLogsAnExceptionThrownWhileAnImageIsReportedAndGoesOn()
+		{
+			// Cover's "light" makes bool.Parse throw; without files the images play at once, and on the second start (the
+			// ping only) the app is ready well before frame 200.
+			Serve(0, bundles => {
+				foreach (JsonNode bundle in bundles.Skip(1))
+					bundle["files"] = new JsonArray();
+				bundles[1]["metadata"].AsArray().First(m => (string)m["key"] == "light")["value"] = "yes";
+			});
+			Start();
+			Host.Reset();
+			NewProcess.Clear();
+			int exit = Example.Program.Main(new[] { "--info", server.InfoUrl, "--ping", server.PingUrl, "--register", server.RegisterUrl,
+				"--data", DataPath, "--frames", "203", "--every", "1000", "--track", "cover@200", "--track", "poster@202" });
+
+			Assert.Equal(0, exit);
+			Assert.Contains(Host.Logs, l => l.StartsWith("ERROR System.FormatException"));
+			Assert.NotNull(GameObject.Find("melneRa_4"));
 		}
 
 		[Theory]
