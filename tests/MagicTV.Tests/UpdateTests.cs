@@ -328,9 +328,11 @@ namespace MagicTV.Tests
 			Start(ping ? null : never, ping ? never : null, 6000, () => MobileNativeDialog.Open.Count > 0);
 			Assert.False(AppRoot.canTrack);
 
+			// Counted from here: a cold first ping may itself time out before the request under test is made.
+			int asked = Logged(ping ? "PING:" : "REQUEST DE APRESENTAÇÕES");
 			MobileNativeDialog.Answer(MNDialogResult.YES);
 			Run(() => MobileNativeDialog.Open.Count > 0);
-			Assert.Equal(2, Logged(ping ? "PING:" : "REQUEST DE APRESENTAÇÕES"));
+			Assert.Equal(asked + 1, Logged(ping ? "PING:" : "REQUEST DE APRESENTAÇÕES"));
 			MobileNativeDialog.Answer(MNDialogResult.NO);
 			Run(() => AppRoot.canTrack);
 			Assert.False(File.Exists(Local("deviceInfo/revision.json")));
