@@ -106,6 +106,10 @@ namespace MagicTV.Tests
 			Assert.False(starter.isComponentIsReady());
 			Assert.True(Host.RunUntil(starter.isComponentIsReady, 10));
 			Assert.True(slow.isComponentIsReady());
+			ComponentsStarter allReady = new GameObject("allReady").AddComponent<ComponentsStarter>();
+			allReady.AddComponent(slow);
+			allReady.prepare();
+			Assert.True(allReady.isComponentIsReady());
 		}
 
 		[Fact]

@@ -25,10 +25,14 @@ namespace ARM.components{
 			if (components == null) {
 				components = componentsToInit.ToArray();
 			}
+			// An empty list, or one whose components are all ready already, raises ready here.
+			checkAllIsComplete();
+			if (_isComponentReady)
+				return;
 			if (components != null) {
 				foreach (GeneralComponentsAbstract component in components) {
-					// Already-ready components are skipped, so if all are ready nothing subscribes
-					// and this starter never raises ready from prepare.
+					// Already-ready components are skipped; the last of the others to get ready
+					// raises ready through checkAllIsComplete.
 					if( !component.isComponentIsReady() ){
 						component.AddCompoentIsReadyEventHandler( checkAllIsComplete );
 						component.prepare();
