@@ -127,6 +127,30 @@ namespace MagicTV.Tests
 		}
 
 		[Fact]
+		public void StartableGroupPausesAndStopsThePlayingMember_PlayResumesIt_AndPlaysAgainAfterFinishing()
+		{
+			List<string> log = new List<string>();
+			GroupStartableComponentsManager group = new GameObject("group").AddComponent<GroupStartableComponentsManager>();
+			group.SetComponents(new GenericStartableComponentControllAbstract[] { Task("a", log), Task("b", log) });
+			group.AddOnFinishedEventHandler(() => log.Add("group done"));
+			group.Play();
+			Host.Run(2);
+			group.Pause();
+			Host.Run(3);
+			Assert.Equal(new[] { "a" }, log);
+			group.Play();
+			Host.Step();
+			group.Stop();
+			Host.Run(3);
+			Assert.Equal(new[] { "a", "a", "a done", "b" }, log);
+			group.Play();
+			Host.Run(3);
+			group.Play();
+			Host.Run(6);
+			Assert.Equal("a,a,a done,b,b,b done,group done,a,a done,b,b done,group done", string.Join(",", log));
+		}
+
+		[Fact]
 		public void ProgressGroupSumsWeightedProgressAndCompletesWithItsLastMember()
 		{
 			HalfStepTask light = Task("light", weight: 0.75f);

@@ -71,32 +71,32 @@ namespace ARM.components{
 				return;
 			}
 			
-			// _nextIndex only grows here, so a second full Play after finishing raises finished
-			// again at once.
+			// The member is handed Play once, even when it is played again after Pause or Stop;
+			// finishing sets _nextIndex back to 0, so a later Play plays the group again.
 			if (_nextIndex < _components.Length) {					
 				_nextIndex++;
+				_components [_nextIndex - 1].RemoveOnFinishedEventHandler (Play);
 				_components [_nextIndex - 1].AddOnFinishedEventHandler (Play);
 				_components [_nextIndex - 1].Play ();					
 				return;
 			} else {
+				_nextIndex = 0;
 				RaiseOnFinishedEventHandler ();
 			}
 
 		}
 		
 		/// <summary>
-		/// Stops the component at _nextIndex and steps the index back one, never below 0. Throws if
-		/// no components were set.
+		/// Stops the playing component, the one before _nextIndex, and steps the index back to it,
+		/// so Play plays it again. Throws if no components were set.
 		/// </summary>
 		public override void Stop ()
 		{
 			
 			base.Stop ();
-			if (_nextIndex < _components.Length) {				
-				_components [_nextIndex].Stop ();
-				if (_nextIndex > 0) {
-					_nextIndex--;
-				}
+			if (_nextIndex > 0) {				
+				_components [_nextIndex - 1].Stop ();
+				_nextIndex--;
 			}
 
 			
@@ -109,11 +109,9 @@ namespace ARM.components{
 		{
 			
 			base.Pause ();
-			if (_nextIndex < _components.Length) {
-				_components [_nextIndex].Pause ();
-				if (_nextIndex > 0) {
-					_nextIndex--;
-				}
+			if (_nextIndex > 0) {
+				_components [_nextIndex - 1].Pause ();
+				_nextIndex--;
 			}
 			
 		}
