@@ -337,15 +337,23 @@ namespace MagicTV.Tests
 		}
 
 		[Fact]
-		public void CameraZoomFilter_KeepsZoomingWhileFingersStay_ClampedToZoomMax_WithoutThePointPassesThrough()
+		public void CameraZoomFilter_FollowsTheFingers_ClampedToZoomMax_WithoutThePointPassesThrough()
 		{
 			GameObject point = new GameObject("point");
 			point.AddComponent<RelativePositionOfPoint>();
 			GameObject go = Chain(new Vector3(0, 0, -10));
 			CameraZoomFilter zoom = Pinch(go, 340);
-			Input.touches = new[] { Finger(300, TouchPhase.Moved), Finger(640, TouchPhase.Moved) };
-			Host.Run(20);
+			Input.touches = new[] { Finger(300, TouchPhase.Stationary), Finger(640, TouchPhase.Stationary) };
+			Host.Run(5);
+			Assert.Equal(0.064f, zoom.percentZoom, 4);
+			for (int i = 1; i <= 16; i++) {
+				Input.touches = new[] { Finger(300, TouchPhase.Stationary), Finger(640 + 40 * i, TouchPhase.Moved) };
+				Host.Step();
+			}
 			Assert.Equal(0.8f, zoom.percentZoom, 4);
+			Input.touches = new[] { Finger(300, TouchPhase.Stationary), Finger(1240, TouchPhase.Moved) };
+			Host.Step();
+			Assert.Equal(0.736f, zoom.percentZoom, 4);
 			zoom.zoomMin = 0.9f;
 			Input.touches = new Touch[0];
 			Host.Step();

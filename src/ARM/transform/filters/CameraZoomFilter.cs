@@ -39,10 +39,11 @@ namespace ARM.transform.filters {
             Touch t1 = Input.touches[0];
             Touch t2 = Input.touches[1];
 
-            if (t1.phase == TouchPhase.Began || t2.phase == TouchPhase.Began) {
+            this.deltaZoom = 0f;
+            if (t1.phase == TouchPhase.Began || t2.phase == TouchPhase.Began || t1.phase == TouchPhase.Moved || t2.phase == TouchPhase.Moved) {
                 float distance = Vector2.Distance(t1.position, t2.position);
-                // The delta is taken only when a finger lands, against the distance at the last
-                // two-finger contact.
+                // The delta is taken when a finger lands or moves, against the distance of the
+                // last such frame; it stays 0 in a frame where neither finger moves.
                 this.deltaZoom = ((distance - this.touchDistance) * (Screen.dpi / 100));
                 if (Mathf.Abs(this.deltaZoom) >= this.ScaleDeltaMaximum)
                     this.deltaZoom = 0;
