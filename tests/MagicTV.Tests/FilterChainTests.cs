@@ -82,7 +82,7 @@ namespace MagicTV.Tests
 		[Theory]
 		[InlineData(false, 12f, 9.85f)]
 		[InlineData(true, 20f, 50f)]
-		public void SmoothPlugin_PassesThroughDuringToleranceTime_ThenLerps_AShakeRestartsTheTolerance(bool shake, float x, float angle)
+		public void SmoothPlugin_PassesThroughDuringToleranceTime_ThenLerps_AShakeOrTurningItOnAgainRestartsTheTolerance(bool shake, float x, float angle)
 		{
 			Input.acceleration = new Vector3(0, -1, 0);
 			AccelerometerEventDispacher acc = new GameObject("accelerometer").AddComponent<AccelerometerEventDispacher>();
@@ -100,6 +100,17 @@ namespace MagicTV.Tests
 			Host.Step(0.25f);
 			Assert.Equal(x, go.transform.position.x, 3);
 			Near(Quaternion.Euler(0, angle, 0), go.transform.rotation);
+
+			smooth.enabled = false;
+			smooth.enabled = true;
+			Input.acceleration = new Vector3(0, -1, 0);
+			go.transform.position = new Vector3(30, 0, 0);
+			Host.Step(0.25f);
+			Assert.Equal(30f, go.transform.position.x, 3);
+			Host.Run(5, 0.25f);
+			go.transform.position = new Vector3(40, 0, 0);
+			Host.Step(0.25f);
+			Assert.Equal(32f, go.transform.position.x, 3);
 		}
 
 		[Fact]

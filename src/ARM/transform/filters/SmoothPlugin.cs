@@ -116,9 +116,8 @@ namespace ARM.transform.filters
                 if (_toleranceTimePassed >= initialToleranceTime)
                 {
                     // If this is the case, we don't need the tolerance timer
-                    // anymore. Simply reset it to 0, to signal that it has
-                    // "passed".
-                    initialToleranceTime = 0;
+                    // anymore: it has reached the tolerance time and smoothing
+                    // is on, so it stops counting until _On starts it again.
 
                     // Turn up/down smoothing method on again, so we can start 
                     // smoothing slowly while everything is stable.
@@ -129,9 +128,8 @@ namespace ARM.transform.filters
                     _moveQuick = false;
                 }
 
-                // Once the tolerance time has elapsed, initialToleranceTime is set to 0. The timer
-                // then never runs again, even after _On or a shake, unless it is reconfigured or
-                // Reset.
+                // initialToleranceTime is kept, so the timer runs again after _On turns
+                // smoothing off.
                 return;
             }
         }
