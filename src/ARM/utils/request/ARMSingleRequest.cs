@@ -68,6 +68,9 @@ namespace ARM.utils.request
 		{
 			// Attempt counter restarts here; errorCheck raises it on each retry.
 			VO.CurrentAttempt = 1;
+			// Settings are refused from here on; the weight goes to the weighted progress.
+			_started = true;
+			Events.weight = VO.Weight;
 			
 			StartCoroutine(doLoad());
 		}
