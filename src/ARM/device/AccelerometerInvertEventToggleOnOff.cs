@@ -23,6 +23,13 @@ namespace ARM.device
 			}
 			
 		}
+		private void OnDestroy ()
+		{
+			if( accelerometerEvent != null ){
+				accelerometerEvent.removeOnMoveInitListener( _onMoveInit );
+				accelerometerEvent.removeOnMoveEndListener( _onMoveEnd );
+			}
+		}
 		protected void _onMoveInit()
 		{				
 			this.onTurnOffEvent();

@@ -62,6 +62,15 @@ namespace ARM.transform.filters
         }
         #endregion
 
+        void OnDestroy()
+        {
+            if (this.accelerometerEventDispatcher != null)
+            {
+                this.accelerometerEventDispatcher.removeOnMoveListener(this.OnDeviceMoveEventHandler);
+                this.accelerometerEventDispatcher.removeOnMoveEndListener(this.ReturnDefaultEventHandler);
+            }
+        }
+
         #region Acelerometer devent handler
         private void ReturnDefaultEventHandler()
         {
