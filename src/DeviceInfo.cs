@@ -40,6 +40,7 @@ public class DeviceInfo : MagicTV.abstracts.device.DeviceInfoAbstract {
   public override void setPin(String value) {
     PlayerPrefs.SetString("pin", value);
     PlayerPrefs.Save();
+    lastPing = value;
   }
 
   /// <summary>

@@ -39,7 +39,10 @@ namespace MagicTV.Tests
 			info.SaveCurrentInfoVersionControlId();
 			Assert.Equal(0, info.GetCurrentInfoVersionControlId());
 
+			info.setPin("1234");
+			Assert.Equal("1234", info.getPin());
 			info.setPin("4321");
+			Assert.Equal("4321", info.getPin());
 			info.setNotificationToken("");
 			info.SetCurrentInfoVersionControlId(12);
 			Assert.Equal(0, info.GetCurrentInfoVersionControlId());
