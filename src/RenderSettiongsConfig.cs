@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using MelneRa.SimpleEvents;
 using System.Reflection;
+using System.Globalization;
 
 /// <summary>
 /// Applies scene lighting settings from "setting|value" strings (a colour's value is "r|g|b") by
@@ -22,6 +23,8 @@ public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInte
 	
 	public float _initialHaloStrength;
 	
+	private bool _initialRead;
+	
 	
 	void Start()
 	{
@@ -37,6 +40,7 @@ public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInte
 		_initialReflectionBounces = RenderSettings.reflectionBounces;
 		
 		_initialHaloStrength = RenderSettings.haloStrength;
+		_initialRead = true;
 	}
 	
 
@@ -195,6 +199,11 @@ public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInte
 
 	public void Reset()
 	{
+		// Before Start has read the scene's values (the editor calls Reset when the component is
+		// added) there is nothing to restore.
+		if(!_initialRead)
+			return;
+		
 		RenderSettings.ambientIntensity = _initialAmbientIntensity;
 		
 		RenderSettings.ambientSkyColor= _initialAmbientSkyColor;
@@ -217,7 +226,7 @@ public class RenderSettiongsConfig : MonoBehaviour,ConfigurableListenerEventInte
 	{
 		float valueFloat;
 		
-		if(!float.TryParse(value,out valueFloat))
+		if(!float.TryParse(value,NumberStyles.Float,CultureInfo.InvariantCulture,out valueFloat))
 		
 		{
 			// A parse failure returns min rather than keeping the current value.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -522,7 +523,9 @@ namespace MagicTV.Tests
 			Transform tracked = GameObject.Find("TrackingContainer").transform;
 			CameraZoomFilter zoom = Config<CameraZoomFilter>(configs, "Zoom");
 
-			Found("alvo1");
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("pt-BR");   // a device whose decimal separator is a comma
+			try { Found("alvo1"); } finally { CultureInfo.CurrentCulture = culture; }
 			Assert.Equal(new Vector3(1, 2, 3), fixedFilter.positionToLock);
 			Assert.Equal(new Vector3(0, 90, 0), fixedFilter.rotationToLock);
 			Assert.True(bussola._active && !bussola.byPass);

@@ -164,6 +164,7 @@ namespace MagicTV.Tests
 			RenderSettings.ambientIntensity = 0.4f;
 			RenderSettings.reflectionBounces = 2;
 			var config = new GameObject("render").AddComponent<RenderSettiongsConfig>();
+			config.Reset();   // as the editor does when the component is added, before Start
 			Host.Step();
 
 			config.DebugMetadata = "ambientIntensity|2";

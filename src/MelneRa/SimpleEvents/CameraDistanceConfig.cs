@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -41,8 +42,8 @@ namespace MelneRa.SimpleEvents
 
 				if (parse.Count() > 1) 
 				{
-					float near = float.Parse(parse[0]);
-					float far = float.Parse(parse[1]);
+					float near = float.Parse(parse[0], CultureInfo.InvariantCulture);
+					float far = float.Parse(parse[1], CultureInfo.InvariantCulture);
 					
 					// A pair with near at or above far is dropped whole, before any clamping.
 					if (near>=far)
