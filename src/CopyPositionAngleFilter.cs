@@ -81,15 +81,14 @@ public class CopyPositionAngleFilter : TransformPositionAngleFilterAbstract {
                 this.rotationToSend = this.doCopyRotation(gameObjectToCopyRotation);
             }
 
-            // Writes both position and rotation, even the one whose copy flag is off, using the
-            // previously stored value.
+            // Writes only what its copy flag lets through.
             if (this.TransformThisObjectToo) {
                 if (this.writeGlobalPosition) {
-                    this.transform.position = positionToSend;
-                    this.transform.rotation = rotationToSend;
+                    if (this.copyPosition) this.transform.position = positionToSend;
+                    if (this.copyAngle) this.transform.rotation = rotationToSend;
                 } else {
-                    this.transform.localPosition = positionToSend;
-                    this.transform.localRotation = rotationToSend;
+                    if (this.copyPosition) this.transform.localPosition = positionToSend;
+                    if (this.copyAngle) this.transform.localRotation = rotationToSend;
                 }
             }
         }

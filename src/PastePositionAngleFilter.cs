@@ -46,13 +46,13 @@ public class PastePositionAngleFilter : MonoBehaviour
 
             if (this.writeGlobalPosition == true)
             {
-                objectToPaste.transform.position = positionSource;
-                objectToPaste.transform.rotation = rotationSource;
+                if (this.copyPosition == true) objectToPaste.transform.position = this.doCopyPosition(positionSource);
+                if (this.copyAngle == true) objectToPaste.transform.rotation = this.doCopyRotation(rotationSource);
             }
             else
             {
-                objectToPaste.transform.localPosition = positionSource;
-                objectToPaste.transform.localRotation = rotationSource;
+                if (this.copyPosition == true) objectToPaste.transform.localPosition = this.doCopyPosition(positionSource);
+                if (this.copyAngle == true) objectToPaste.transform.localRotation = this.doCopyRotation(rotationSource);
             }
 
         }

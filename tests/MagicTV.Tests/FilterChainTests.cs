@@ -385,11 +385,12 @@ namespace MagicTV.Tests
 		}
 
 		[Theory]
-		[InlineData(false, false, true, 1, 90)]
-		[InlineData(false, true, true, 11, 90)]
-		[InlineData(true, false, true, -1, -90)]
-		[InlineData(false, false, false, 1, 0)]
-		public void CopyPositionAngleFilter_GivesTheOtherObjectsPose_ReversingGivesItsInverse(bool reversing, bool global, bool copyAngle, float x, float angle)
+		[InlineData(false, false, true, false, 1, 90)]
+		[InlineData(false, true, true, false, 11, 90)]
+		[InlineData(true, false, true, false, -1, -90)]
+		[InlineData(false, false, false, false, 1, 0)]
+		[InlineData(false, false, false, true, 1, 0)]
+		public void CopyPositionAngleFilter_GivesTheOtherObjectsPose_ReversingGivesItsInverse(bool reversing, bool global, bool copyAngle, bool thisObjectToo, float x, float angle)
 		{
 			GameObject source = Child(new Vector3(1, 2, 3));
 			GameObject go = Chain(Vector3.zero);
@@ -397,6 +398,7 @@ namespace MagicTV.Tests
 			copy.gameObjectToCopy = source;
 			copy.readGlobalPosition = global;
 			copy.copyAngle = copyAngle;
+			copy.TransformThisObjectToo = thisObjectToo;
 			Host.Step();
 			Near(new Vector3(x, reversing ? -2 : 2, reversing ? -3 : 3), go.transform.position);
 			Near(Quaternion.Euler(0, angle, 0), go.transform.rotation);
@@ -440,10 +442,11 @@ namespace MagicTV.Tests
 		}
 
 		[Theory]
-		[InlineData(false, true, 11, 45)]
-		[InlineData(true, true, 1, 45)]
-		[InlineData(false, false, 10, 90)]
-		public void PastePositionAngleFilter_WritesThisPoseOntoTheOtherObject(bool global, bool active, float x, float angle)
+		[InlineData(false, true, true, 11, 45)]
+		[InlineData(true, true, true, 1, 45)]
+		[InlineData(false, false, true, 10, 90)]
+		[InlineData(false, true, false, 11, 90)]
+		public void PastePositionAngleFilter_WritesThisPoseOntoTheOtherObject(bool global, bool active, bool copyAngle, float x, float angle)
 		{
 			GameObject target = Child(Vector3.zero);
 			PastePositionAngleFilter paste = new GameObject("paste").AddComponent<PastePositionAngleFilter>();
@@ -452,6 +455,7 @@ namespace MagicTV.Tests
 			paste.objectToPaste = target;
 			paste.writeGlobalPosition = global;
 			paste._active = active;
+			paste.copyAngle = copyAngle;
 			Host.Step();
 			Near(active ? new Vector3(x, 2, 3) : new Vector3(x, 0, 0), target.transform.position);
 			Near(Quaternion.Euler(0, angle, 0), target.transform.rotation);
