@@ -108,6 +108,8 @@ public class ARMMZGuiToutchController : MonoBehaviour
 		if (_currentState == TouchControllerState.Scalling) {
 			transform.localScale = transform.localScale * _scaleAcurracy;
 			CheckScaleTolerance ();
+			// Applied once: a pinch sets the factor again each frame, a scroll step only in its frame.
+			_scaleAcurracy = 1f;
 		}
 		
 		
@@ -165,8 +167,9 @@ public class ARMMZGuiToutchController : MonoBehaviour
 			
 			
 			if(Input.GetMouseButton(1)){
-						// Dragging the mouse left gives a positive angle; the start is reset each
-						// frame, so only that frame's movement counts.
+						// Dragging the mouse left gives a positive angle; the start is taken when the
+						// button goes down and reset each frame, so only that frame's movement counts.
+						if(Input.GetMouseButtonDown(1)) _startRotationClick = GetLastTouch();
 						angle = (_startRotationClick.x - GetLastTouch().x) * Time.deltaTime * 40f;
 						
 						_startRotationClick = GetLastTouch();

@@ -127,7 +127,7 @@ public class PinchToutchController : MonoBehaviour {
 
         if (SelectedObject != this && tapToSelect) return;
 
-        // Deltas are per frame; they stay zero unless a two-finger touch begins this frame.
+        // Deltas are per frame; they stay zero unless two fingers on the screen move this frame.
         deltaZoom = 0f;
         deltaAngle = 0f;
 
@@ -136,7 +136,10 @@ public class PinchToutchController : MonoBehaviour {
             Touch touch = Input.touches[0];
 
             if (touch.phase == TouchPhase.Began)
+            {
                 currentState = TouchControllerState.Moving;
+                _startClick = GetLastTouch();
+            }
             else if (currentState != TouchControllerState.Moving)
                 _startClick = GetLastTouch();
         }
@@ -152,9 +155,14 @@ public class PinchToutchController : MonoBehaviour {
             Touch t1 = Input.touches[0];
             Touch t2 = Input.touches[1];
 
-            // Distance and angle are sampled only when a finger lands, so deltaZoom and deltaAngle
-            // compare against the previous two-finger contact, not the previous frame.
+            // Distance and angle are taken as the start when a finger lands; after that deltaZoom and
+            // deltaAngle compare each frame with the previous one.
             if(t1.phase == TouchPhase.Began|| t2.phase== TouchPhase.Began)
+            {
+                touchDistance = Vector2.Distance(t1.position, t2.position);
+                touchAngle = Angle(t1.position, t2.position);
+            }
+            else
             {
                 float distance = Vector2.Distance(t1.position, t2.position);
                 // Scaled by dpi/100, e.g. a 50 px change at 200 dpi gives 100, which hits
@@ -295,10 +303,10 @@ public class PinchToutchController : MonoBehaviour {
 
         if (Mathf.Abs(deltaAngle) > 0)
         {
-            // Positive jumps at or above the tolerance are replaced by the reset value; negative
-            // jumps are not capped.
-            if(deltaAngle >= deltaAngleTolerance)
-                deltaAngle = deltaAngleToleranceReset;
+            // Jumps at or above the tolerance either way are replaced by the reset value, with
+            // the jump's sign.
+            if(Mathf.Abs(deltaAngle) >= deltaAngleTolerance)
+                deltaAngle = (deltaAngle > 0) ? deltaAngleToleranceReset : -deltaAngleToleranceReset;
 
             transform.Rotate(Vector3.up, deltaAngle*Time.deltaTime * RotateSpeedFactor);
         }

@@ -75,16 +75,28 @@ namespace MagicTV.Tests
 		[InlineData(10, 16.667f)]
 		[InlineData(1, 0)]
 		[InlineData(30, 0)]
-		[InlineData(-30, -50)]
+		[InlineData(-30, 0)]
 		public void Pinch_TwoFingersTurning_RotateFromTheMinimum_AJumpPastTheToleranceIsReset(float turn, float angle)
 		{
 			PinchToutchController pinch = SelectedPinch();
 			Input.touches = new[] { Finger(500, 360, TouchPhase.Began), Finger(780, 360, TouchPhase.Began) };
 			Host.Step();
 			float a = turn * Mathf.Deg2Rad;
-			Input.touches = new[] { Finger(500, 360, TouchPhase.Moved), Finger(500 + 280 * Mathf.Cos(a), 360 + 280 * Mathf.Sin(a), TouchPhase.Began) };
+			Input.touches = new[] { Finger(500, 360, TouchPhase.Moved), Finger(500 + 280 * Mathf.Cos(a), 360 + 280 * Mathf.Sin(a), TouchPhase.Moved) };
 			Host.Step();
 			Near(Quaternion.Euler(0, angle, 0), pinch.transform.rotation);
+		}
+
+		[Fact]
+		public void Pinch_AFingerLandingAfterAnEarlierDragPansFromWhereItLands()
+		{
+			PinchToutchController pinch = SelectedPinch();
+			Input.touches = new[] { Finger(940, 510, TouchPhase.Began) };
+			Host.Step();
+			Near(Vector3.zero, pinch.transform.position);
+			Input.touches = new[] { Finger(1240, 660, TouchPhase.Moved) };
+			Host.Step();
+			Near(new Vector3(1, 0.5f, 0), pinch.transform.position);
 		}
 
 		[Fact]
@@ -93,10 +105,10 @@ namespace MagicTV.Tests
 			PinchToutchController pinch = SelectedPinch();
 			Input.touches = new[] { Finger(300, 360, TouchPhase.Began), Finger(600, 360, TouchPhase.Began) };
 			Host.Step();
-			Input.touches = new[] { Finger(300, 360, TouchPhase.Moved), Finger(640, 360, TouchPhase.Began) };
+			Input.touches = new[] { Finger(300, 360, TouchPhase.Moved), Finger(640, 360, TouchPhase.Moved) };
 			Host.Step();
 			Near(Vector3.one * 2.28f, pinch.transform.localScale);
-			Input.touches = new[] { Finger(300, 360, TouchPhase.Moved), Finger(680, 360, TouchPhase.Began) };
+			Input.touches = new[] { Finger(300, 360, TouchPhase.Moved), Finger(680, 360, TouchPhase.Moved) };
 			Host.Step();
 			Near(Vector3.one * 4, pinch.transform.localScale);
 
@@ -208,10 +220,9 @@ namespace MagicTV.Tests
 			Host.MouseDown(1, Centre);
 			Host.Step();
 			Assert.Same(gui, ARMMZGuiToutchController.SelectedObject);
-			Quaternion pressed = gui.transform.rotation;
 			Input.mousePosition = Centre - new Vector3(30, 0, 0);
 			Host.Step();
-			Near(pressed * Quaternion.Euler(0, 33.333f, 0), gui.transform.rotation);
+			Near(Quaternion.Euler(0, 33.333f, 0), gui.transform.rotation);
 		}
 
 		[Fact]
@@ -222,6 +233,7 @@ namespace MagicTV.Tests
 			Host.Step();
 			Host.Scroll = 0.1f;
 			Input.touches = new[] { Finger(640, 360, TouchPhase.Stationary) };
+			Host.Step();
 			Host.Step();
 			Near(Vector3.one * 1.1f, gui.transform.localScale);
 			Input.touches = new Touch[0];
