@@ -145,9 +145,9 @@ public class DebugsConfigGui : MonoBehaviour, OnOffListenerEventInterface
 				return;
 			} else {
 
-				// While any on/off component exists this branch always returns, so the configs
-				// window and BACK ALL are reached only without on/off components.
-				if (_hasOnOffsDebug) {
+				// The on/off windows are drawn here and return; the configs window and the
+				// configurable components' windows go on to the branch below.
+				if (_hasOnOffsDebug && (currentWindow == "onOffs" || _onOffs.ContainsKey (currentWindow))) {
 					if (currentWindow == "onOffs") {
 						showOnOffDebugButton ();
 					} else if (_onOffs.ContainsKey (currentWindow)) {
@@ -164,7 +164,7 @@ public class DebugsConfigGui : MonoBehaviour, OnOffListenerEventInterface
 					}
 					return;
 
-					//NOT HAS ON OFF, DEBUG ONLY CONFIGURABLE OBJECTS
+					//NOT AN ON OFF WINDOW, DEBUG ONLY CONFIGURABLE OBJECTS
 				} else if (_hasConfigurablesDebug) {
 					if (currentWindow == "configs") {
 						showConfigurablesDebugButton ();

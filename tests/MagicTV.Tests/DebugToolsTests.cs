@@ -62,9 +62,8 @@ namespace MagicTV.Tests
 			Press("VOLTAR");
 			Assert.Contains("Button OnOffs (2) ", Host.Gui);
 
-			// With on/off components present the configs window lists nothing.
 			Press("Configs (3) ");
-			Assert.Equal(new[] { "Label [ configs ]", "Button VOLTAR" }, Host.Gui);
+			Assert.Equal(new[] { "Label [ configs ]", "Button VOLTAR", "Button accel [conf]", "Button delay [conf]", "Button gravity [conf]" }, Host.Gui);
 
 			panel.turnOff();
 			Host.Step();
