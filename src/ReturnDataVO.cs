@@ -1,4 +1,5 @@
 using System.Data;
+using System.Linq;
 using LitJson;
 /// <summary>
 /// Outcome of one database call, carried as plain public fields.
@@ -14,6 +15,8 @@ public class ReturnDataVO
 
 	public override string ToString()
 	{
-		return "[ResultRevisionVO] " + JsonMapper.ToJson(this);
+		// The table is written as its rows' values: its own members lead back to it, which the
+		// serializer cannot walk.
+		return "[ReturnDataVO] " + JsonMapper.ToJson(new { success, result = result == null ? null : result.Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray(), message, hasResult });
 	}
 }

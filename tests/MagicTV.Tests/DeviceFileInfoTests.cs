@@ -155,6 +155,15 @@ namespace MagicTV.Tests
 		}
 
 		[Fact]
+		public void AResultsTextHoldsTheRowsOfItsTable()
+		{
+			var table = new System.Data.DataTable();
+			table.Columns.Add("id", typeof(int));
+			table.Rows.Add(7);
+			Assert.Contains("\"result\":[[7]]", new ReturnDataVO { success = true, result = table }.ToString());
+		}
+
+		[Fact]
 		public void FakeDeviceFileInfoFindsBundlesByContextAndIsCachedOnceTheFirstBundleFolderExists()
 		{
 			FakeDeviceFileInfo fake = new GameObject("fake").AddComponent<FakeDeviceFileInfo>();
