@@ -92,6 +92,8 @@ namespace GARMETRA.device{
 			DateTime currentTime = System.DateTime.Now;
 			if ((currentTime - _pauseTime).TotalMilliseconds >= _IOSPauseToleranceInMilliseconds)
 			{
+				// The other of the unpause and focus callbacks then finds no time away.
+				_pauseTime = currentTime;
 				RaiseAwake();
 			}
 		}

@@ -220,6 +220,7 @@ namespace MelneRa.SimpleEvents
 			cameraFixedRotation = cloneVector3(_inicialCameraFixedRotation);
 			
 			changeSmoothMode(false);
+			_smoothMode = false;
 			
 		}
 	

@@ -21,6 +21,10 @@ namespace SELRODOR.display{
 			
 		}
 		
+		void OnDestroy () {
+			if (objetctToRotate != null) objetctToRotate.RemoveOnRotateCompleteEventHandler(new RotateObject.OnRotateComplete(changeColor));
+		}
+		
 		Vector3 colorToVector3(Color cor){
 			return new Vector3(cor.r, cor.g, cor.b);
 		}
