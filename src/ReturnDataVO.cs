@@ -17,6 +17,6 @@ public class ReturnDataVO
 	{
 		// The table is written as its rows' values: its own members lead back to it, which the
 		// serializer cannot walk.
-		return "[ReturnDataVO] " + JsonMapper.ToJson(new { success, result = result == null ? null : result.Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray(), message, hasResult });
+		return "[ResultRevisionVO] " + JsonMapper.ToJson(new { success, result = result == null ? null : result.Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray(), message, hasResult });
 	}
 }
