@@ -512,7 +512,7 @@ namespace MagicTV.Tests
 				"Event=FixedCamera|1|2|3|0|90|0", "Event=Bussola", "Event=BussolaConfig|0|1|0", "Event=CameraDistance|0.5|100",
 				"Event=Generic|RenderSettings|ambientIntensity|0.25", "Event=Generic|RenderSettings|ambientSkyColor|1|0|0", "Event=Generic|Zero|true", "Event=Generic|Delay|2|3",
 				"Event=Generic|OnOffs|Delay|false", "Event=Generic|Tracking|1|2|3|0|0|0|2|2|2", "Event=Generic|Zoom|0.5|10|20|30|0.9|0.1");
-			BundleVO plain = Bundle("alvo2", "MelneRaAudioPresentation", "audio.wav", Wav(100));
+			BundleVO plain = Bundle("alvo2", "MelneRaAudioPresentation", "audio.wav", Wav(100), "Event=Generic|Tracking|4|5|6");
 			Scene(events, plain);
 			float ambient = RenderSettings.ambientIntensity;
 			Color sky = RenderSettings.ambientSkyColor;
@@ -550,7 +550,7 @@ namespace MagicTV.Tests
 			Assert.False(zero.keepHistory);
 			Assert.Equal(new[] { 1f, 1f }, new[] { delay.delayToOn, delay.delayToOff });
 			Assert.True(delay._active);
-			Assert.Equal(Vector3.zero, tracked.position);
+			Assert.Equal(new Vector3(4, 5, 6), tracked.position);
 			Assert.Equal(Vector3.one, tracked.localScale);
 			Assert.Equal(new[] { 0f, 35f, 100f, 1000f, 0.8f, 0f }, new[] { zoom.percentZoom, zoom.ScaleDeltaMinimum, zoom.ScaleDeltaMaximum, zoom.deltaZoomRatio, zoom.zoomMax, zoom.zoomMin });
 		}

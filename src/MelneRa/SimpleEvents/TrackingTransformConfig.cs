@@ -75,7 +75,7 @@ namespace MelneRa.SimpleEvents
 				
 			}
 			
-			// Fields start at zero, so a config with only a position also sets scale to zero.
+			// What a config leaves out keeps the value since the last Reset, at first the initial one.
 			trackingContainer.transform.position = _position;
 			trackingContainer.transform.rotation = Quaternion.Euler(cloneVector3(_rotation));						
 			trackingContainer.transform.localScale = _scale;
@@ -95,6 +95,10 @@ namespace MelneRa.SimpleEvents
 			{
 				return;
 			}
+			
+			_position = cloneVector3(_initialPosition);
+			_rotation = cloneVector3(_initialRotation);
+			_scale = cloneVector3(_initialScale);
 			
 			trackingContainer.transform.position = cloneVector3(_initialPosition);
 			trackingContainer.transform.localRotation =  Quaternion.Euler(cloneVector3(_initialRotation));
