@@ -107,6 +107,11 @@ namespace MagicTV.Tests
 			Assert.Equal(-1, dropped.status);
 			Assert.Equal(new[] { "u3" }, info.getUrlInfoVOToDelete().Select(u => u.id));
 			Assert.Equal(new[] { "u1" }, info.getCachedUrlInfoVO().Select(u => u.id));
+
+			// A file listed under two bundles: its url id twice.
+			info.commit(Revision("3", Bundle("b1", "ctx", "alvo1", "m1", File("f1", "tracking.zip", Url("u1", "f1", "a"))),
+				Bundle("b4", "ctx", "alvo4", "m4", File("f1", "tracking.zip", Url("u1", "f1", "a")))));
+			Assert.Equal("bundles/ctx/u1", info.getCurrentRevision().bundles[1].files[0].urls[0].local_url);
 		}
 
 		[Fact]

@@ -197,8 +197,9 @@ namespace MagicTV.globals {
 				return null;
 			if(urls.Length == 0)
 				return null;
-			// Single throws if two URLs share the id; with no match it returns null.
-			return urls.Where(u => u.id == id).DefaultIfEmpty(null).Single();
+			// The first URL with the id (a file listed under several bundles repeats it); with no
+			// match it returns null.
+			return urls.Where(u => u.id == id).DefaultIfEmpty(null).First();
 		}
 
 		/// <summary>
