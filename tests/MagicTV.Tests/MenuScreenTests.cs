@@ -15,7 +15,7 @@ namespace MagicTV.Tests
 	/// </summary>
 	public class MenuScreenTests : EngineTest
 	{
-		static GUILoader Gui()
+		static GUILoader Gui(bool screensReady = false)
 		{
 			new GameObject("Windows").AddComponent<WindowControlListScript>();
 			GameObject gui = new GameObject("GUI");
@@ -23,6 +23,10 @@ namespace MagicTV.Tests
 			loader._initialSplashScreen = gui.AddComponent<InitialSplashScreen>();
 			loader._loadScreen = gui.AddComponent<LoadScreenCircle>();
 			loader._menuScreen = gui.AddComponent<MelneRaGUIScreen>();
+			if (screensReady) {
+				loader._loadScreen.prepare();
+				loader._menuScreen.prepare();
+			}
 			loader.prepare();
 			Host.Step();
 			return loader;
@@ -42,10 +46,12 @@ namespace MagicTV.Tests
 			return Host.Gui.Any(g => g.StartsWith(kindAndLabel + " @"));
 		}
 
-		[Fact]
-		public void MenuButtonsReachTheContentAndDeviceEventsAndAboutShowsThePin()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void MenuButtonsReachTheContentAndDeviceEventsAndAboutShowsThePin(bool screensReady)
 		{
-			GUILoader loader = Gui();
+			GUILoader loader = Gui(screensReady);
 			Assert.True(loader.isComponentIsReady());
 			List<string> heard = new List<string>();
 			ContentEvents.GetInstance().onUpdate += () => heard.Add("update");

@@ -49,10 +49,10 @@ namespace MagicTV.gui
 			});
 
 
-			// When every grouped screen is already ready, readiness is raised at once and the
-			// group's prepare is skipped.
+			// When every grouped screen is already ready, the menu handlers are added and readiness
+			// raised at once, and the group's prepare is skipped.
 			if (group.isComponentIsReady ()) {
-				RaiseComponentIsReady();
+				initInternalComponentListeners();
 				return;
 			}
 
