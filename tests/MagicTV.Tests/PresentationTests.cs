@@ -247,9 +247,10 @@ namespace MagicTV.Tests
 		[Fact]
 		public void LostImageStopsFoundAgainResumesTheCachedGroupAndAnotherImageDisposesIt()
 		{
-			BundleVO first = Bundle("alvo1", "MelneRaAudioPresentation", "audio.wav", Wav(500));
+			BundleVO first = Bundle("alvo1", "MelneRaAudioPresentation", "audio.wav", Wav(500), "light=True");
 			BundleVO second = Bundle("alvo2", "MelneRaAudioPresentation", "audio.wav", Wav(500));
 			Scene(first, second);
+			manager.luzes = null;
 			GroupMelneRaAbstractComponentsManager group = Found("alvo1");
 			AudioSource source = Built<AudioSource>(first);
 			controller.OnTrackingLost("alvo1");

@@ -257,7 +257,7 @@ namespace MagicTV.in_apps
 						}
 					}
 					
-					if(light)
+					if(light && luzes)
 						luzes.SetActive(true);
 					
 					
