@@ -108,6 +108,8 @@ namespace MagicTV.Tests
 			Assert.Same(b, collector.getPresentation("b"));
 			Assert.Same(c, collector.getPresentation("c"));
 			Assert.Equal(0, b.hides + c.hides);
+			Object.DestroyImmediate(b.gameObject);
+			Assert.Null(collector.getPresentation("b"));
 		}
 	}
 }

@@ -84,9 +84,9 @@ namespace MagicTV.in_apps{
 				return null;
 			}
 			// Matching is by presentation name, so two presentations sharing a name resolve to the
-			// first entry.
+			// first entry; entries whose presentation was destroyed are skipped.
 			GarbageItemVO item = _presentations.Find((GarbageItemVO v)=>{
-				return v.presentation.name == trackingName;
+				return v.presentation != null && v.presentation.name == trackingName;
 			});
 			if(item!= null){
 				Debug.LogWarning("[G 1.0 ] GarabageColector . getGarbageItem . encontrou");
