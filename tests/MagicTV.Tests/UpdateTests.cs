@@ -313,6 +313,7 @@ namespace MagicTV.Tests
 
 			Assert.Empty(MobileNativeDialog.Open);
 			Assert.False(File.Exists(Local("deviceInfo/revision.json")));
+			Assert.Equal(0, PlayerPrefs.GetInt("current_request_version"));
 			Run(() => Drawn("Button Menu"));
 		}
 

@@ -258,8 +258,7 @@ namespace MagicTV.globals
 
 			PlayerPrefs.DeleteKey(CONTENT_VERSION_KEY);
 			PlayerPrefs.Save();
-			// Also the version DeviceInfo keeps to save when an update ends, which an update that fails
-			// (server down) would write back.
+			// Also the version DeviceInfo keeps to save when an update ends.
 			if(deviceInfo != null)
 				deviceInfo.SetCurrentInfoVersionControlId(0);
 			revision = NO_REVISION;

@@ -332,14 +332,16 @@ namespace MagicTV.update
 			serverCommunication.RemoveUpdateRequestErrorEventHandler(UpdateErrorEventHandler);
 			
 			_serverCommRunning=false;
+			// No version is saved after an error: one the ping found newer is asked for again.
+			DeviceInfo.Instance.SetCurrentInfoVersionControlId(0);
 			EndProcess();
 			
 		}
 		
 		
 		/// <summary>
-		/// Every path ends here: the pin is announced, versions and file info are saved, progress
-		/// is forced to 1, then completion is raised.
+		/// Every path ends here: the pin is announced, versions (none after an error) and file info
+		/// are saved, progress is forced to 1, then completion is raised.
 		/// </summary>
 		protected void EndProcess()
 		{

@@ -352,9 +352,9 @@ namespace MagicTV.update.comm
 
         /// <summary>
         /// A missing or failed ping result still falls through to a full info request. A stored
-        /// version of 0 is taken as a first run; a higher server version is saved before the
-        /// download starts. Example: local 5, server 7 stores 7 and fetches; local 7, server 7
-        /// stops here.
+        /// version of 0 is taken as a first run; a higher server version is set before the
+        /// download starts and saved when the update ends without an error. Example: local 5,
+        /// server 7 sets 7 and fetches; local 7, server 7 stops here.
         /// </summary>
         private void PingRequestComplete(MagicTV.vo.RevisionInfoPingVO result)
         {
