@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -192,19 +193,23 @@ namespace MagicTV.Tests
 			int confirmed = 0;
 			ServerCommunication.Instance.AddUpdateMetadataEventHandler(ok => confirmed += ok ? 1 : 0);
 			GameObject model = new GameObject("model");
-			model.transform.localPosition = new Vector3(1, 2, 3);
+			model.transform.localPosition = new Vector3(1.5f, 2, 3);
+			CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			CultureInfo.CurrentCulture = comma;
 			ServerCommunication.Instance.sendTransformInfo(model, "3");
-			ServerCommunication.Instance.sendVuforiaChromaquiInfo("material", "2", 1, 2, 3, 4);
+			ServerCommunication.Instance.sendVuforiaChromaquiInfo("material", "2", 1, 2, 3, 4.5f);
+			CultureInfo.CurrentCulture = culture;
 			Run(() => confirmed == 2);
 			JsonNode stored = ServerState()["bundleMetas"];
-			Assert.Equal("1|2|3", (string)stored["3"]["TransformPosition"]);
-			Assert.Equal("4", (string)stored["2"][VuforiaChromaKeyConfig.GetLabelFloat4()]);
+			Assert.Equal("1.5|2|3", (string)stored["3"]["TransformPosition"]);
+			Assert.Equal("4.5", (string)stored["2"][VuforiaChromaKeyConfig.GetLabelFloat4()]);
 
 			Press("Menu", "Update");
 			Run(() => AppRoot.revision == "2");
 
 			Assert.Contains(AppRoot.deviceFileInfo.getCurrentRevision().bundles.First(b => b.id == "3").metadata,
-				m => m.key == "TransformPosition" && m.value == "1|2|3");
+				m => m.key == "TransformPosition" && m.value == "1.5|2|3");
 			Assert.Equal(Old, File.GetLastWriteTimeUtc(Local(Zip)));
 			Assert.True(Drawn("Box Content updated"));
 		}

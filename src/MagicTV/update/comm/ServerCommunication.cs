@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using ARM.utils.cron;
 using LitJson;
 using MagicTV.abstracts.comm;
@@ -555,13 +556,13 @@ namespace MagicTV.update.comm
             param.revision = AppRoot.revision;
             param.user_agent = AppRoot.user_agent;
             Vector3 vpos = gm.transform.localPosition;
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformPosition", value = vpos.x + "%7C" + vpos.y + "%7C" + vpos.z });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformPosition", value = vpos.x.ToString(CultureInfo.InvariantCulture) + "%7C" + vpos.y.ToString(CultureInfo.InvariantCulture) + "%7C" + vpos.z.ToString(CultureInfo.InvariantCulture) });
 
             Vector3 vscal = gm.transform.localScale;
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformScale", value = vscal.x + "%7C" + vscal.y + "%7C" + vscal.z });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformScale", value = vscal.x.ToString(CultureInfo.InvariantCulture) + "%7C" + vscal.y.ToString(CultureInfo.InvariantCulture) + "%7C" + vscal.z.ToString(CultureInfo.InvariantCulture) });
 
             Vector3 vrotat = gm.transform.localRotation.eulerAngles;
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformRotation", value = vrotat.x + "%7C" + vrotat.y + "%7C" + vrotat.z });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = "TransformRotation", value = vrotat.x.ToString(CultureInfo.InvariantCulture) + "%7C" + vrotat.y.ToString(CultureInfo.InvariantCulture) + "%7C" + vrotat.z.ToString(CultureInfo.InvariantCulture) });
 
             request.param = param;
 
@@ -586,8 +587,7 @@ namespace MagicTV.update.comm
 
         /// <summary>
         /// The four floats are stored under the labels VuforiaChromaKeyConfig returns, in order 1
-        /// to 4. float.ToString follows the device culture, so the decimal separator can be a
-        /// comma.
+        /// to 4, with a point as decimal separator whatever the device culture.
         /// </summary>
         public WWW sendVuforiaChromaquiInfo(string material_name, string bundle_id, float float1, float float2, float float3, float float4)
         {
@@ -604,14 +604,14 @@ namespace MagicTV.update.comm
             string vcs_name1 = MagicTV.utils.chroma.vuforia.VuforiaChromaKeyConfig.GetLabelFloat1();
             string vcs_name2 = MagicTV.utils.chroma.vuforia.VuforiaChromaKeyConfig.GetLabelFloat2();
 
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name1, value = float1.ToString() });
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name2, value = float2.ToString() });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name1, value = float1.ToString(CultureInfo.InvariantCulture) });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name2, value = float2.ToString(CultureInfo.InvariantCulture) });
 
             string vcs_name3 = MagicTV.utils.chroma.vuforia.VuforiaChromaKeyConfig.GetLabelFloat3();
             string vcs_name4 = MagicTV.utils.chroma.vuforia.VuforiaChromaKeyConfig.GetLabelFloat4();
             
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name3, value = float3.ToString() });
-            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name4, value = float4.ToString() });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name3, value = float3.ToString(CultureInfo.InvariantCulture) });
+            param.metas.Add(new MagicTV.vo.MetadataVO { key = vcs_name4, value = float4.ToString(CultureInfo.InvariantCulture) });
 
             request.param = param;
 
