@@ -183,9 +183,10 @@ namespace MagicTV.in_apps
 						setExternalTo(meta.value, model3d);
 					}
 					else if(meta.key == "external_link_delay"){
-						// int.Parse throws on non-numeric text; only a positive value changes the
-						// delay, in milliseconds.
-						int delay = int.Parse(meta.value);
+						// Non-numeric text gives 0; only a positive value changes the delay, in
+						// milliseconds.
+						int delay;
+						int.TryParse(meta.value, out delay);
 						if(delay > 0){
 							_delayToOpenLink = delay;
 						}

@@ -194,7 +194,8 @@ namespace MagicTV.in_apps
 		
 		/// <summary>
 		/// "PlayOneShot" plays at volume 1. "PlayOneShot|0.5" plays at the volume after the bar,
-		/// parsed with float.Parse, so a value that is not a number throws.
+		/// parsed with float.Parse (a point as decimal separator), so a value that is not a number
+		/// throws.
 		/// </summary>
 		public override void CustomAction (string action)
 		{
@@ -211,7 +212,7 @@ namespace MagicTV.in_apps
 		    if (DataForAction[0] == "PlayOneShot") {
 	
 				
-				_audioSource.PlayOneShot(_audioSource.clip,float.Parse(DataForAction[1]));
+				_audioSource.PlayOneShot(_audioSource.clip,float.Parse(DataForAction[1], System.Globalization.CultureInfo.InvariantCulture));
 				return;
 			}
 			

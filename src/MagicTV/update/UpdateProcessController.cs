@@ -147,6 +147,7 @@ namespace MagicTV.update
 			RemoveCompoentIsReadyEventHandler (this.Play);
 			
 			_serverCommRunning = true;
+			DeviceEvents.GetInstance()._onSendTokenToServer -= sendTokenToServer;
 			DeviceEvents.GetInstance()._onSendTokenToServer += sendTokenToServer;
 			
 			Notification.MagicTVNotificationManager.Instance.Play();
@@ -302,6 +303,8 @@ namespace MagicTV.update
 		private void doStartCacheProcess()
 		{
 			ARMDebug.LogTime("UpdateProcessController doStartCacheProcess  ");
+			cacheManager.RemoveCompleteEventhandler (cacheCompleteEventHandler);
+			cacheManager.RemoveProgressEventhandler(cacheProgressEventHandler);
 			cacheManager.AddCompleteEventhandler (cacheCompleteEventHandler);
 			cacheManager.AddProgressEventhandler(cacheProgressEventHandler);
 			cacheManager.SetFileList(_resultInfoToSave);
