@@ -147,6 +147,7 @@ namespace MagicTV.update
 			RemoveCompoentIsReadyEventHandler (this.Play);
 			
 			_serverCommRunning = true;
+			DeviceEvents.GetInstance()._onSendTokenToServer -= sendTokenToServer;
 			DeviceEvents.GetInstance()._onSendTokenToServer += sendTokenToServer;
 			
 			Notification.MagicTVNotificationManager.Instance.Play();
@@ -302,6 +303,8 @@ namespace MagicTV.update
 		private void doStartCacheProcess()
 		{
 			ARMDebug.LogTime("UpdateProcessController doStartCacheProcess  ");
+			cacheManager.RemoveCompleteEventhandler (cacheCompleteEventHandler);
+			cacheManager.RemoveProgressEventhandler(cacheProgressEventHandler);
 			cacheManager.AddCompleteEventhandler (cacheCompleteEventHandler);
 			cacheManager.AddProgressEventhandler(cacheProgressEventHandler);
 			cacheManager.SetFileList(_resultInfoToSave);
@@ -332,14 +335,16 @@ namespace MagicTV.update
 			serverCommunication.RemoveUpdateRequestErrorEventHandler(UpdateErrorEventHandler);
 			
 			_serverCommRunning=false;
+			// No version is saved after an error: one the ping found newer is asked for again.
+			DeviceInfo.Instance.SetCurrentInfoVersionControlId(0);
 			EndProcess();
 			
 		}
 		
 		
 		/// <summary>
-		/// Every path ends here: the pin is announced, versions and file info are saved, progress
-		/// is forced to 1, then completion is raised.
+		/// Every path ends here: the pin is announced, versions (none after an error) and file info
+		/// are saved, progress is forced to 1, then completion is raised.
 		/// </summary>
 		protected void EndProcess()
 		{
