@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MagicTV.Tests
 {
-	/// <summary>Job 13: accelerometer move and shake events, the toggles built on them, SmoothLevelController.</summary>
+	/// <summary>Accelerometer move and shake events, the toggles built on them, SmoothLevelController.</summary>
 	public class AccelerometerTests : EngineTest
 	{
 		static readonly Vector3 Rest = new Vector3(0, 0, -1);

@@ -10,7 +10,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 17: the component groups that prepare, play and sum the progress of their members.
+	/// The component groups that prepare, play and sum the progress of their members.
 	/// </summary>
 	public class ComponentGroupTests : EngineTest
 	{

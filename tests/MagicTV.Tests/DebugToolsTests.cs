@@ -13,7 +13,7 @@ using Xunit;
 
 namespace MagicTV.Tests
 {
-	/// <summary>Job 14: DebugsConfigGui, DebugTracks, DebugMedianVector3, CameraOrbitDebugController, LoadScreenFake.</summary>
+	/// <summary>DebugsConfigGui, DebugTracks, DebugMedianVector3, CameraOrbitDebugController, LoadScreenFake.</summary>
 	public class DebugToolsTests : EngineTest
 	{
 		// The click is taken in the next frame; the window it opens is drawn in the frame after.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MagicTV.Tests
 {
-	/// <summary>Job 16: app pause, resume and awake events; DeviceInfo in PlayerPrefs; InternetInfo.
+	/// <summary>App pause, resume and awake events; DeviceInfo in PlayerPrefs; InternetInfo.
 	/// (Vibrate is covered where a recognised image plays: DebugToolsTests.)</summary>
 	public class DeviceTests : EngineTest
 	{

@@ -6,7 +6,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 11: the filter chain a SlotFilterPlugin runs each LateUpdate, each filter's rule, config string and Reset.
+	/// The filter chain a SlotFilterPlugin runs each LateUpdate, each filter's rule, config string and Reset.
 	/// </summary>
 	public class FilterChainTests : EngineTest
 	{

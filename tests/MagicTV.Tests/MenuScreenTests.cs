@@ -10,7 +10,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 10: the menu's buttons, the PIN in the About window and the load screens' progress bars, through GUILoader
+	/// The menu's buttons, the PIN in the About window and the load screens' progress bars, through GUILoader
 	/// and the windows of WindowControlListScript.
 	/// </summary>
 	public class MenuScreenTests : EngineTest

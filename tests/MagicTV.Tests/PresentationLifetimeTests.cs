@@ -6,7 +6,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 17: the play/stop state of timed views and the GarbageCollector that hides idle presentations.
+	/// The play/stop state of timed views and the GarbageCollector that hides idle presentations.
 	/// </summary>
 	public class PresentationLifetimeTests : EngineTest
 	{

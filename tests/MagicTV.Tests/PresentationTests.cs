@@ -27,7 +27,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Jobs 5-9: a recognised image plays its bundles (built by type, prepared in turn, run; files fetched on demand;
+	/// A recognised image plays its bundles (built by type, prepared in turn, run; files fetched on demand;
 	/// Event metadata, light, close button; lost, found again, another image), the audio, image and asset-bundle
 	/// presentations, and the scene behaviours the Event metadata drive.
 	/// </summary>

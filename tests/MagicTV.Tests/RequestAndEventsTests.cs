@@ -13,7 +13,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 17: ARMSingleRequest and the event channels; job 5: the Event metadata reaching the scene's listeners.
+	/// ARMSingleRequest and the event channels; the Event metadata reaching the scene's listeners.
 	/// </summary>
 	public class RequestAndEventsTests : EngineTest
 	{

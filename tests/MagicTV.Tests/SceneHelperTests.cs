@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MagicTV.Tests
 {
-	/// <summary>Job 15: SimpleView, RotateObject, ColorChange, LookAtLockAxis, AmIVisible, ClickableBehaviour,
+	/// <summary>SimpleView, RotateObject, ColorChange, LookAtLockAxis, AmIVisible, ClickableBehaviour,
 	/// EnableClothController, GravityConfig, RenderSettiongsConfig.</summary>
 	public class SceneHelperTests : EngineTest
 	{

@@ -4,7 +4,7 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Job 12: PinchToutchController and ARMMZGuiToutchController driven by touches, mouse and scroll.
+	/// PinchToutchController and ARMMZGuiToutchController driven by touches, mouse and scroll.
 	/// A main camera at (0,0,-10) looks at the model, a unit box at the origin, through the screen centre.
 	/// </summary>
 	public class TouchControllerTests : EngineTest

@@ -16,9 +16,9 @@ using Xunit;
 namespace MagicTV.Tests
 {
 	/// <summary>
-	/// Jobs 2-3 through the scene the example builds (Example.Scene.Build) and the content server on 127.0.0.1:
-	/// first start, second start, content changes, the errors and their dialogs, the token and the metadata, the
-	/// menu's Update; and the example's device actions.
+	/// The content update through the scene the example builds (Example.Scene.Build) and the content server on
+	/// 127.0.0.1: first start, second start, content changes, the errors and their dialogs, the token and the metadata,
+	/// the menu's Update; and the example's device actions.
 	/// </summary>
 	public class UpdateTests : EngineTest, IDisposable
 	{
