@@ -11,10 +11,10 @@ namespace ARM.animation
 
 		public delegate void OnFinishedEvent();
 		public OnFinishedEvent onFinished;
-		public delegate void OnReadyEventHandlerandler();
-		private OnReadyEventHandlerandler _onReady;
+		public delegate void OnReadyEventHandler();
+		private OnReadyEventHandler _onReady;
 		
-		public void AddOnReady( OnReadyEventHandlerandler action )
+		public void AddOnReady( OnReadyEventHandler action )
 		{
 			ARMDebug.LogWarning( "[ 1 ] ViewTimeControll . AddOnReady "+action );
 			_onReady += action;

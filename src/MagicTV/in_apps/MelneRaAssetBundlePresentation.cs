@@ -88,7 +88,7 @@ namespace MagicTV.in_apps
 			AssetBundle alreadyLoadedAsset;
 			// Reusing a cached bundle matters because Unity will not load the same bundle twice
 			// while it remains loaded.
-			if(_AssetBundleLib.TryGetValue(ARMFileManager.GetGetFileName(vo.Url),out alreadyLoadedAsset) && alreadyLoadedAsset != null){
+			if(_AssetBundleLib.TryGetValue(ARMFileManager.GetFileName(vo.Url),out alreadyLoadedAsset) && alreadyLoadedAsset != null){
 					instantiateLoadedAssetBundle(alreadyLoadedAsset);
 					return;
 			}
@@ -102,7 +102,7 @@ namespace MagicTV.in_apps
 			AssetBundle model_asset = vo.Request.assetBundle;
 			Debug.LogWarning(vo.Url);
 			// Add throws if the name is already a key.
-			_AssetBundleLib.Add(ARMFileManager.GetGetFileName(vo.Url),vo.Request.assetBundle);
+			_AssetBundleLib.Add(ARMFileManager.GetFileName(vo.Url),vo.Request.assetBundle);
 			instantiateLoadedAssetBundle(vo.Request.assetBundle);
 
 			// The bundle reference is taken out of the request before it is disposed.

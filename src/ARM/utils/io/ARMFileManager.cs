@@ -45,7 +45,7 @@ namespace ARM.utils.io
 		/// <summary>
 		/// The last part of a path or URL: "file:///data/a/b.unity3d" gives "b.unity3d".
 		/// </summary>
-		public static string GetGetFileName(string path)
+		public static string GetFileName(string path)
 		{
 			return Path.GetFileName(path);
 		}
