@@ -240,9 +240,7 @@ namespace ARM.device{
 		}
 
 		public void configByString(string metadata){
-			List<float> floatsString = PipeToList.ParseReturningFloats(metadata);
-
-			configByFloatList(floatsString);
+			configByFloatList(PipeToList.ParseReturningFloats(metadata));
 		}
 
 		/// <summary>

@@ -131,17 +131,17 @@ namespace ARM.device.abstracts{
 				_lastVector = factor;
 				return;
 			}
-			float home = 0;
-			home += Mathf.Abs( factor.x-_lastVector.x )/2f;
-			home += Mathf.Abs( factor.y-_lastVector.y )/2f;
-			home += Mathf.Abs( factor.z-_lastVector.z )/2f;
+			float percentChange = 0;
+			percentChange += Mathf.Abs( factor.x-_lastVector.x )/2f;
+			percentChange += Mathf.Abs( factor.y-_lastVector.y )/2f;
+			percentChange += Mathf.Abs( factor.z-_lastVector.z )/2f;
 
-			home /= 3f;
-			DebugPercentChange = home;
-			if( home > 0 && home > toleranceChangePercent )
+			percentChange /= 3f;
+			DebugPercentChange = percentChange;
+			if( percentChange > 0 && percentChange > toleranceChangePercent )
 			{
-				home = home > 1f ? 1f: home;
-				this.RaiseChageEvent( home );
+				percentChange = percentChange > 1f ? 1f: percentChange;
+				this.RaiseChageEvent( percentChange );
 			}
 		}
 

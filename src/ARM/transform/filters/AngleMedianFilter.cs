@@ -53,8 +53,7 @@ namespace ARM.transform.filters {
             if(!_history.isFull()) {
                 return newValue;
             }
-            Quaternion mediana = this._history.getMedian();
-            return mediana;
+            return this._history.getMedian();
         }
 
         protected override Vector3 _doFilter(Vector3 currentValue, Vector3 nextValue) {

@@ -48,9 +48,6 @@ namespace ARM.transform.filters {
                 if (Mathf.Abs(this.deltaZoom) >= this.ScaleDeltaMaximum)
                     this.deltaZoom = 0;
                 this.touchDistance = distance;
-
-                float newangle = PinchToutchController.Angle(t1.position, t2.position);
-                    
             }            
 
                 // Zooming starts only past ScaleDeltaMinimum; once zooming, any nonzero delta
@@ -77,8 +74,7 @@ namespace ARM.transform.filters {
         }
 
         protected override Vector3 _doFilter(Vector3 last, Vector3 nextValue) {
-            Vector3 returnValue = this.filtroComPlugin(nextValue);
-            return returnValue;
+            return this.filtroComPlugin(nextValue);
         }
 
         private Vector3 filtroComPlugin(Vector3 nextValue) {

@@ -23,9 +23,9 @@ namespace ARM.transform.filters
 
         protected bool _moveQuick = false;
 
+        protected float _resetInitialToleranceTime = 0.20f;
         protected float _resetTweenSpeedAngle = 0.20f;
-        protected float _resetTweenSpeedPosition = 0.20f;
-        protected float _resetInitialToleranceTime = 1.00f;
+        protected float _resetTweenSpeedPosition = 1.00f;
 
         #region Start
         void Start()
@@ -38,12 +38,10 @@ namespace ARM.transform.filters
                 this.accelerationShakeEvent.addOnShakeEndListener(this._shakeEnd);
             }
 
-            // These assignments cross the fields over: the angle slot gets the tolerance time and
-            // so on. Reset crosses them back, so Reset restores each setting to its own starting
-            // value.
-            this._resetTweenSpeedAngle = initialToleranceTime;
-            this._resetTweenSpeedPosition = tweenSpeedAngle;
-            this._resetInitialToleranceTime = tweenSpeedPosition;
+            // Reset restores each setting to its starting value.
+            this._resetInitialToleranceTime = initialToleranceTime;
+            this._resetTweenSpeedAngle = tweenSpeedAngle;
+            this._resetTweenSpeedPosition = tweenSpeedPosition;
 
         }
 
@@ -185,9 +183,9 @@ namespace ARM.transform.filters
 
         public void Reset()
         {
-            this.initialToleranceTime = this._resetTweenSpeedAngle;
-            this.tweenSpeedAngle = this._resetTweenSpeedPosition;
-            this.tweenSpeedPosition = this._resetInitialToleranceTime;
+            this.initialToleranceTime = this._resetInitialToleranceTime;
+            this.tweenSpeedAngle = this._resetTweenSpeedAngle;
+            this.tweenSpeedPosition = this._resetTweenSpeedPosition;
         }
         #endregion
     }

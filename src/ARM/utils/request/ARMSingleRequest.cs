@@ -239,9 +239,7 @@ namespace ARM.utils.request
 					VO.CurrentAttempt++;
 					StartCoroutine(doLoad());
 				}else{
-					ARMRequestVO respVO = VO;
-					
-					Events.RaiseError(respVO);
+					Events.RaiseError(VO);
 					
 				}
 			}
