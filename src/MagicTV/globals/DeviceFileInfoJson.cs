@@ -348,7 +348,7 @@ namespace MagicTV.globals {
 					bundles = current.bundles.Select(bx=>{					
 					return new BundleVO(){
 						id = bx.id, name = bx.name,revision_id = bx.revision_id, context = bx.context,
-						files = bx.files.Where(fx=>fx.type == "tracking.zip").Select(fx=>{
+						files = bx.files.Where(fx=>fx.type == DeviceCacheFileManager.TRACKING_TYPE).Select(fx=>{
 							return new FileVO(){
 								id = fx.id, bundle_id = fx.bundle_id, type = fx.type,
 								urls = fx.urls.Where(ux => string.IsNullOrEmpty(ux.local_url) && ux.status != -1).Select(ux =>{

@@ -99,7 +99,6 @@ namespace MagicTV.in_apps
 		}
 		private void onAssetBundleLoaded(ARMRequestVO vo){
 
-			AssetBundle model_asset = vo.Request.assetBundle;
 			Debug.LogWarning(vo.Url);
 			// Add throws if the name is already a key.
 			_AssetBundleLib.Add(ARMFileManager.GetFileName(vo.Url),vo.Request.assetBundle);
@@ -122,7 +121,7 @@ namespace MagicTV.in_apps
 			}
 			catch(System.Exception){ 
 				
-				MobileNativeMessage message = new MobileNativeMessage("Atenção", "Apresentação não compatível com sua versão do aplicativo.", "OK");
+				new MobileNativeMessage("Atenção", "Apresentação não compatível com sua versão do aplicativo.", "OK");
 				
 				PresentationController.Instance.StopLastPresentation();
 				return;

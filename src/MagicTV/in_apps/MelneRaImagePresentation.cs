@@ -107,16 +107,15 @@ namespace MagicTV.in_apps
 		/// </summary>
 		private void prepareFile ()
 		{
-			string strinShowgPath = externalUrl;
+			string imagePath = externalUrl;
 
 			if (_urlInfoVO != null && externalUrl == null)
-				strinShowgPath = _urlInfoVO.url;
+				imagePath = _urlInfoVO.url;
 
-			string pin = "{#pin}";
-			strinShowgPath = strinShowgPath.Replace(pin,DeviceInfo.Instance.getPin());
+			imagePath = imagePath.Replace("{#pin}",DeviceInfo.Instance.getPin());
 		
-			Debug.LogError("strinShowgPath : " + strinShowgPath);
-			ARMRequestVO fileVO = new ARMRequestVO (strinShowgPath);
+			Debug.LogError("imagePath : " + imagePath);
+			ARMRequestVO fileVO = new ARMRequestVO (imagePath);
 			_fileRequest = ARMSingleRequest.GetNewInstance (fileVO);
 			
 		

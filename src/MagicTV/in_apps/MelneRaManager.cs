@@ -69,7 +69,7 @@ namespace MagicTV.in_apps
 			if (DebugEventTrackInSimulate) {
 				DebugEventTrackInSimulate = false;
 				
-				if (DebugTrackSimulate != string.Empty && DebugTrackSimulate != ((string)null)) {
+				if (DebugTrackSimulate != string.Empty && DebugTrackSimulate != null) {
 					Play (DebugTrackSimulate);
 					return;
 				}
@@ -171,7 +171,7 @@ namespace MagicTV.in_apps
 			string googleAnalyticsID;
 			
 			googleAnalyticsID = BundleHelper.GetMetadataSingleValueByKey("GoogleAnalytics", bundle.metadata);
-			if (googleAnalyticsID != ((string)null)) {
+			if (googleAnalyticsID != null) {
 				_currentAnalytics = MelneRaAnalytics.GetAnalytics(bundle.name, googleAnalyticsID);
 				
 				if (_currentAnalytics != null) {
@@ -208,10 +208,10 @@ namespace MagicTV.in_apps
 			if (bundles == null)
 				return null;
 				
-			string whyBundle = string.Empty;
+			string bundleIds = string.Empty;
 			
 			foreach (BundleVO bund in bundles) {
-				whyBundle += bund.id + "_";
+				bundleIds += bund.id + "_";
 			}
 			
 			if (bundles != null && bundles.Length > 0) {

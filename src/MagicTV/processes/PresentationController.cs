@@ -33,8 +33,6 @@ namespace MagicTV.processes
 		{
 			long total=(System.DateTime.Now.Ticks-startTime)/1000;
 
-			long totalTemp=total-lastTotal;
-
 			lastTotal=total;
 			return total;
 		}

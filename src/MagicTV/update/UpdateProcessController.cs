@@ -112,7 +112,7 @@ namespace MagicTV.update
 
 			ResultRevisionVO revisionInfo = deviceFileInfo.getCurrentRevision();
 			// "NOREV" is used when the device has no saved revision.
-			globals.AppRoot.revision = revisionInfo != null ? revisionInfo.revision : "NOREV";
+			globals.AppRoot.revision = revisionInfo != null ? revisionInfo.revision : globals.AppRoot.NO_REVISION;
 
 
 
@@ -269,8 +269,8 @@ namespace MagicTV.update
 		{
 			if(DeviceInfo.Instance != null)
 			{
-				string __Pin = DeviceInfo.Instance.getPin();
-				if(__Pin == null || __Pin == string.Empty)
+				string currentPin = DeviceInfo.Instance.getPin();
+				if(currentPin == null || currentPin == string.Empty)
 					DeviceInfo.Instance.setPin(pin);
 			}
 		}

@@ -27,7 +27,7 @@ namespace MagicTV.processes.presentation
 			RaiseComponentIsReady();
 		}
 		
-		protected List<Vuforia.ObjectTracker> _imageTarget = new List<Vuforia.ObjectTracker>();
+		protected List<Vuforia.ObjectTracker> _imageTrackers = new List<Vuforia.ObjectTracker>();
 
 
 		/// <summary>
@@ -117,7 +117,7 @@ namespace MagicTV.processes.presentation
 
 
 		/// <summary>
-		/// Each call fetches the same ObjectTracker, so _imageTarget may hold it once per dataset
+		/// Each call fetches the same ObjectTracker, so _imageTrackers may hold it once per dataset
 		/// loaded.
 		/// </summary>
 		private void loadLocalDataset(string xmlFilePath, bool persistTrack = false)
@@ -125,7 +125,7 @@ namespace MagicTV.processes.presentation
 			trackerManager = Vuforia.TrackerManager.Instance;
 			Vuforia.ObjectTracker imageTracker = trackerManager.GetTracker<Vuforia.ObjectTracker>();
 			
-			_imageTarget.Add(imageTracker);
+			_imageTrackers.Add(imageTracker);
 			
 			Vuforia.DataSet dataSet = imageTracker.CreateDataSet();
 			
