@@ -6,12 +6,12 @@ using MagicTV.abstracts;
 /// Device settings kept in PlayerPrefs: PIN, notification token and the last request version id.
 /// </summary>
 public class DeviceInfo : MagicTV.abstracts.device.DeviceInfoAbstract {
-  private const string PLAYER_PREFS_REGISTERED_VAR = "notification_token";
+  private const string PLAYER_PREFS_NOTIFICATION_TOKEN_VAR = "notification_token";
   private const string PLAYER_PREFS_CURRENT_REQUEST_VERSION_VAR = "current_request_version";
 
   public static DeviceInfo Instance;
 
-  protected string lastPing;
+  protected string lastPin;
   protected static int _lastInfoVersionControlIdToSave;
 
   void Start() {
@@ -30,32 +30,32 @@ public class DeviceInfo : MagicTV.abstracts.device.DeviceInfoAbstract {
 
   public override String getPin() {
     // An empty cached PIN is read again from PlayerPrefs on each call.
-    if (lastPing == null || lastPing == String.Empty) {
-      lastPing = PlayerPrefs.GetString("pin");
+    if (lastPin == null || lastPin == String.Empty) {
+      lastPin = PlayerPrefs.GetString("pin");
     }
 
-    return lastPing;
+    return lastPin;
   }
 
   public override void setPin(String value) {
     PlayerPrefs.SetString("pin", value);
     PlayerPrefs.Save();
-    lastPing = value;
+    lastPin = value;
   }
 
   /// <summary>
   /// Reports that the key exists even when the stored token is empty.
   /// </summary>
   public override bool hasNotificationToken() {
-    return PlayerPrefs.HasKey(PLAYER_PREFS_REGISTERED_VAR);
+    return PlayerPrefs.HasKey(PLAYER_PREFS_NOTIFICATION_TOKEN_VAR);
   }
 
   public override String getNotificationToken() {
-    return PlayerPrefs.GetString(PLAYER_PREFS_REGISTERED_VAR);
+    return PlayerPrefs.GetString(PLAYER_PREFS_NOTIFICATION_TOKEN_VAR);
   }
 
   public override void setNotificationToken(String token) {
-    PlayerPrefs.SetString(PLAYER_PREFS_REGISTERED_VAR, token);
+    PlayerPrefs.SetString(PLAYER_PREFS_NOTIFICATION_TOKEN_VAR, token);
     PlayerPrefs.Save();
   }
 
