@@ -156,8 +156,7 @@ public class ARMMZGuiToutchController : MonoBehaviour
 		private float CalculateAngleBetweenTouchs ()
 		{
 				DetectTouchMovement.Calculate();
-				float returnedAngle =   (-DetectTouchMovement.turnAngleDelta*10);
-				return returnedAngle;
+				return -DetectTouchMovement.turnAngleDelta*10;
 		}
 		
 		private void Rotate (float angle)

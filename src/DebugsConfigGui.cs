@@ -46,11 +46,11 @@ public class DebugsConfigGui : MonoBehaviour, OnOffListenerEventInterface
 
 		// GetComponentsInChildren skips inactive children by default, so their components are not
 		// listed.
-		foreach (GameObject gameObjectsToFind in gameObjectsToFind) {
+		foreach (GameObject gameObjectToFind in gameObjectsToFind) {
 			ConfigurableListenerEventInterface[] _arrayComponents;
-			_arrayComponents = gameObjectsToFind.GetComponentsInChildren<ConfigurableListenerEventInterface> ();
+			_arrayComponents = gameObjectToFind.GetComponentsInChildren<ConfigurableListenerEventInterface> ();
 			if (_arrayComponents.Length > 0) {
-				configurables.AddRange ((ConfigurableListenerEventInterface[])_arrayComponents);
+				configurables.AddRange (_arrayComponents);
 			}
 		}
 
@@ -78,11 +78,11 @@ public class DebugsConfigGui : MonoBehaviour, OnOffListenerEventInterface
 		// The same list is reused for the on/off names, so it must be emptied here.
 		_tempListButtons.Clear ();
 
-		foreach (GameObject gameObjectsToFind in gameObjectsToFind) {
+		foreach (GameObject gameObjectToFind in gameObjectsToFind) {
 			OnOffListenerEventInterface[] _arrayComponents;
-			_arrayComponents = gameObjectsToFind.GetComponentsInChildren<OnOffListenerEventInterface> ();
+			_arrayComponents = gameObjectToFind.GetComponentsInChildren<OnOffListenerEventInterface> ();
 			if (_arrayComponents.Length > 0) {
-				onOffs.AddRange ((OnOffListenerEventInterface[])_arrayComponents);
+				onOffs.AddRange (_arrayComponents);
 			}
 		}	
 		

@@ -68,8 +68,7 @@ public class FakeDeviceFileInfo: MagicTV.abstracts.device.DeviceFileInfoAbstract
 	/// no revision has been committed.
 	/// </summary>
 	public override BundleVO[] getBundles(string appContext){
-		BundleVO[] bundles = this._ResultRevisionVO.bundles.Where(bx => bx.context == appContext).ToArray();
-		return bundles;
+		return this._ResultRevisionVO.bundles.Where(bx => bx.context == appContext).ToArray();
 	}
 	
 	public override ResultRevisionVO getUncachedRevision(){

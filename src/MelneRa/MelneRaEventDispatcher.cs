@@ -225,8 +225,6 @@ namespace MelneRa
 
         }
 
-        static Dictionary<string, int> hw;
-
         /// <summary>
         /// Each entry is "Name" or "Name|arg". Everything after the first '|' is joined back
         /// together, so "Generic|a|b" raises GENERIC with "a|b".
@@ -236,24 +234,24 @@ namespace MelneRa
             char[] separator = {'|'};
             foreach (string eventValue in metadatas)
             {
-                string[] underscore = eventValue.Split(separator);
+                string[] parts = eventValue.Split(separator);
 
-                string eventName = underscore[0];
+                string eventName = parts[0];
                 
                 // Split always returns at least one element, so this branch and the next one cover
                 // every case.
-                if (underscore.Count() == 1)
+                if (parts.Count() == 1)
                 {
                     raiseMelneRaEvent(getEventNameByString(eventName));
                     Debug.LogWarning(" MelneRaEventDispatcher : raiseSemString " + eventName);
                 }
                 else
-                    if (underscore.Count() > 1)
+                    if (parts.Count() > 1)
                     {
-                        List<string> reverted = underscore.ToList();
-                        reverted.RemoveAt(0);
+                        List<string> arguments = parts.ToList();
+                        arguments.RemoveAt(0);
 
-                        string argument = string.Join(new string(separator), reverted.ToArray());
+                        string argument = string.Join(new string(separator), arguments.ToArray());
 
                         raiseMelneRaEvent(getEventNameByString(eventName), argument);
 

@@ -46,8 +46,7 @@ namespace SELRODOR.display{
 		void Update () {
 			// Lerp by 3 times deltaTime eases towards the target; at 60 fps each frame closes 5%
 			// of the gap.
-			Vector3 novaCor = Vector3.Lerp(_lastColorChanged, _colorTochange, 1f * Time.deltaTime * 3f);
-			_lastColorChanged = novaCor;
+			_lastColorChanged = Vector3.Lerp(_lastColorChanged, _colorTochange, 1f * Time.deltaTime * 3f);
 			Color color = new Color(_lastColorChanged.x, _lastColorChanged.y, _lastColorChanged.z);
 			if (materialToChangeColor != null) materialToChangeColor.color = color;
 		}
