@@ -55,7 +55,7 @@ namespace MagicTV.Tests
 				Bundle("b2", "ctx", "alvo2", "m2", File("f2", "tracking.zip", Url("u3", "f2", "c")))));
 			foreach (UrlInfoVO u in info.getAllUrlInfoVO().Where(u => u.id != "u3").Select(u => u.Clone()).ToArray()) {
 				u.local_url = "bundles/ctx/" + u.id;
-				u.status = 1;
+				u.status = DeviceCacheFileManager.STATUS_CACHED;
 				Assert.True(info.commit(u).success);
 			}
 			info.commit(Revision("2",
@@ -99,7 +99,7 @@ namespace MagicTV.Tests
 			DeviceFileInfoJson info = CommitTwoRevisions();
 			Assert.Equal("2", info.getCurrentRevision().revision);
 			Assert.Equal("bundles/ctx/u1", Find(info, "u1").local_url);
-			Assert.Equal(1, Find(info, "u1").status);
+			Assert.Equal(DeviceCacheFileManager.STATUS_CACHED, Find(info, "u1").status);
 			Assert.Equal("", Find(info, "u2").local_url);
 			Assert.Equal(0, Find(info, "u2").status);
 			UrlInfoVO dropped = info.getCurrentRevision().bundles[1].files[0].urls.Single();

@@ -70,9 +70,8 @@ namespace MagicTV.Tests
 
 		static byte[] Png(int width, int height)
 		{
-			byte[] b = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R',
+			return new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R',
 				0, 0, 0, (byte)width, 0, 0, 0, (byte)height, 8, 2, 0, 0, 0 };
-			return b;
 		}
 
 		/// <summary>A bundle of image `tracking` whose "type" is `type`, with metadata "key=value", and a file of
@@ -94,7 +93,7 @@ namespace MagicTV.Tests
 			string source = Path.Combine(DataPath, "source", id + (fileType == "image" ? ".png" : fileType == "audio.wav" ? ".wav" : ".unity3d"));
 			Directory.CreateDirectory(Path.GetDirectoryName(source));
 			File.WriteAllBytes(source, content);
-			UrlInfoVO url = new UrlInfoVO { id = "u" + id, bundle_file_id = "f" + id, url = "file://" + source, md5 = "m", size = content.Length, status = 1 };
+			UrlInfoVO url = new UrlInfoVO { id = "u" + id, bundle_file_id = "f" + id, url = "file://" + source, md5 = "m", size = content.Length, status = DeviceCacheFileManager.STATUS_CACHED };
 			url.local_url = BundleHelper.GetFileDownloadPath(bundle, url);
 			Directory.CreateDirectory(Path.GetDirectoryName(BundleHelper.GetPersistentPath(url.local_url)));
 			File.Copy(source, BundleHelper.GetPersistentPath(url.local_url));

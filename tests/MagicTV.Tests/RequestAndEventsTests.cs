@@ -44,7 +44,7 @@ namespace MagicTV.Tests
 			Assert.Equal(new[] { "complete hello" }, log.events);
 			Assert.Equal(1f, log.progress[log.progress.Count - 1]);
 			Assert.True(request.IsComplete());
-			Assert.False((bool)request);
+			Assert.False(request);
 		}
 
 		[Fact]
